@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GuardSpear : BasicGuard
+{
+
+    void Update()
+    {
+        UpdateAction();
+    }
+}
