@@ -1168,7 +1168,7 @@ public class ActionBase : EntityBase {
 		if (m_AttackTarget == null)
 			return;
 		
-		float myAngle = m_finder.RotateToTarget(GWUtility.VectorToFloat(m_Transform.position, 0, 0), GWUtility.VectorToFloat(m_AttackTarget.m_Transform.position,0,0), m_Transform.eulerAngles.y, m_RotSpeed * Time.deltaTime);
+		float myAngle = m_finder.RotateToTarget(GWUtility.VectorToFloat(m_Transform.position), GWUtility.VectorToFloat(m_AttackTarget.m_Transform.position), m_Transform.eulerAngles.y, m_RotSpeed * Time.deltaTime);
 		m_Transform.eulerAngles = new Vector3(0, myAngle, 0);
 	}
 	#endregion
@@ -1344,14 +1344,14 @@ public class ActionBase : EntityBase {
 		{
 			target = m_AttackTarget.m_Transform.position;
 		}
-		float[] feetTarget = m_finder.LocateTarget(GWUtility.VectorToFloat(m_Transform.position, 0, 0), GWUtility.VectorToFloat(target, 0, 0), 1);
+		float[] feetTarget = m_finder.LocateTarget(GWUtility.VectorToFloat(m_Transform.position), GWUtility.VectorToFloat(target), 1);
 		
 		if (feetTarget == null)
 		{
 			m_HasWay = false;
 			return false;
 		}	
-		bool check = m_finder.BuildPathEx(GWUtility.VectorToFloat(m_Transform.position, 0, 0), feetTarget, m_MaxNode, m_Penetration);
+		bool check = m_finder.BuildPathEx(GWUtility.VectorToFloat(m_Transform.position), feetTarget, m_MaxNode, m_Penetration);
 		if (check)
 		{
 			m_HasWay = true;
@@ -1550,7 +1550,7 @@ public class ActionBase : EntityBase {
 			return myDist;
 		
 		///檢查路徑可行性
-		float dist = m_finder.SearchPath(GWUtility.VectorToFloat(m_Transform.position, 0, 0), GWUtility.VectorToFloat(oactor.m_Transform.position, 0, 0), (int)m_SearchDist * 8);
+		float dist = m_finder.SearchPath(GWUtility.VectorToFloat(m_Transform.position), GWUtility.VectorToFloat(oactor.m_Transform.position), (int)m_SearchDist * 8);
 		if (dist < 0)
 			return myDist;
 

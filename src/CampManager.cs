@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using WebMan;
+using Webman;
 
 
 /// <summary>

@@ -1015,7 +1015,7 @@ public class PlayerController : MonoBehaviour
                 ActionBase act = m_info.collider.gameObject.GetComponent<ActionBase>();
                 // Only a BeastMaster that has no ride yet can take one. A failed ride keeps the
                 // button armed.
-                if (act.m_SoldierType == GameData.ItemMapID.BeastMaster && act.m_RideID == GameData.ItemMapID.Null)
+                if (act.m_SoldierType == GameData.ItemMapID.BeastMaster && act.m_RideID == ActionBase.RIDEID.NULL)
                 {
                     act.SetRideType(m_ActivButton.m_Data);
                     m_Meat -= m_ActivButton.m_Cost;

@@ -207,7 +207,7 @@ public class WorldMap : MonoBehaviour
 		//show toolbar info
 		Vector3 showmap = Camera.main.ScreenToViewportPoint( new Vector3(80*scale, Screen.height - ((float)m_MapToolBar.height+10)*num, 1.0f) );
 		
-		m_Mapbar = Core.CreateGUITexture( m_MapToolBar, scale ).GetComponent<GUITexture>();
+		m_Mapbar = Core.CreateGUITexture( m_MapToolBar, scale, false ).GetComponent<GUITexture>();
 		m_Mapbar.transform.position = showmap;
 		m_Mapbar.enabled = false;
 		
@@ -220,10 +220,10 @@ public class WorldMap : MonoBehaviour
 		showmap.y += ( (m_Mapbar.guiTexture.pixelInset.height) - 35*scale)/(float)Screen.height;
 		else showmap.y += ( (m_Mapbar.guiTexture.pixelInset.height) - 42*scale)/(float)Screen.height;
 		
-		m_LevelDesc = Core.CreateText2D( m_TextPrefab, showmap, new Color(1.0f, 1.0f, 1.0f) );
+		m_LevelDesc = Core.CreateText2D( m_TextPrefab, showmap, new Color(1.0f, 1.0f, 1.0f), "" );
 		
 		
-		m_LevelShow = Core.CreateGUITexture( m_Levels[0], scale ).GetComponent<GUITexture>();
+		m_LevelShow = Core.CreateGUITexture( m_Levels[0], scale, false ).GetComponent<GUITexture>();
 		m_LevelShow.enabled = false;
 		
 		// Recomputes the toolbar anchor, because showmap was shifted for the text above. The level
