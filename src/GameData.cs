@@ -593,8 +593,8 @@ public static class GameData
             writer.WriteString(UserNames[i]);
             if (UserNames[i].CompareTo(UserName) == 0)
             {
-                // HiScore is added to, never reset here, so each save adds the current level
-                // scores on top of the previous total.
+                // HiScore is the sum of the level scores, recounted on each save.
+                HiScore = 0;
                 for (int j = 0; j < GetUnlockLevel(); ++j)
                 {
                     HiScore += HiScores[j];
@@ -640,9 +640,7 @@ public static class GameData
             PlayerPrefs.SetInt("star" + i.ToString(), Star[i]);
         }
 
-        // Saves 0 rather than AllGuardItemCount, so after a reload the owned-unit count comes back
-        // as 0.
-        PlayerPrefs.SetInt("guardcount", 0);
+        PlayerPrefs.SetInt("guardcount", AllGuardItemCount);
         Debug.Log("---Own Guard Items" + AllGuardItemCount);
         PlayerPrefs.SetInt("maxItem", MAX_ITEMS);
         Debug.Log("---Max Guard Items " + MAX_ITEMS);

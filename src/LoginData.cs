@@ -61,8 +61,8 @@ public class LoginData:HelpData
 		GUIStyle styleListFor = GUI.skin.GetStyle("list");
 		if(m_loginstate.IsState(MAIN.Instance))
 		{
-			// With 15 or more accounts this disables the header. The list below turns input back
-			// on, so rows stay clickable.
+			// With 15 or more accounts this disables the header and the create row. Input is turned
+			// back on after the create row, so account rows stay clickable.
 			if(GameData.UserCount>=15)
 		    {
 			    GUI.enabled = false;	
@@ -84,7 +84,6 @@ public class LoginData:HelpData
 			int maxLines = 15;
 			
 			//draw list
-			GUI.enabled = true;
 			Rect rect1 = new Rect(10 ,wndheight*0.25f,
 				            wndwidth*0.9f, wndheight*0.45f);
 			Rect rect2 = new Rect(10 ,wndheight*0.10f,
@@ -121,6 +120,7 @@ public class LoginData:HelpData
 					yy2For+=height2For;
 					GUI.color = new Color(1,1,1);
 					styleListFor.alignment = TextAnchor.MiddleLeft;
+					GUI.enabled = true;
 				}
 				else
 				{

@@ -31,5 +31,66 @@ static class MenuScenes
         menu.m_FadeImage = Prefabs.Fade(FadeImage.TYPEID.FadeIn);
         menu.m_Music = Art.Clip("menu_music", 30f);
         menu.m_ButtonSound = Art.Clip("button");
+        menu.m_HelpWindow = HelpWindow("help", PageData<HelpData>("helpdata", 3));
+        menu.m_AboutWindow = HelpWindow("about", PageData<AboutData>("aboutdata", 0));
+        menu.m_SetupWindow = SetupWindow();
+        // A lite build's scene offers the full version where the full build has the accounts.
+        menu.m_FullVersionPrefab = host.Lite ? FullVersionWindow()
+            : HelpWindow("login", PageData<LoginData>("logindata", 0), closeButton: false);
+    }
+
+    /// <summary>The skin of the menu's windows: every style they ask for by name, with a picture where one is measured.</summary>
+    static GUISkin WindowSkin()
+    {
+        GUISkin skin = Art.Skin("windowskin", ("CloseBut", 64, 64), ("butnext", 64, 64), ("butprevious", 64, 64),
+            ("but_ok", 64, 64), ("butbonus", 64, 64), ("paihang", 160, 48));
+        skin.textField.normal.background = Art.Tex("textfield", 240, 32);
+        skin.toggle.normal.background = Art.Tex("toggle", 120, 40);
+        skin.GetStyle("list"); skin.GetStyle("NumberText"); skin.GetStyle("MidAlignLabel");
+        return skin;
+    }
+
+    /// <summary>Fills the parts every SimpleWindow draws: skin, window style, window picture and dim backdrop.</summary>
+    static T Window<T>(string name, int w, int h) where T : SimpleWindow
+    {
+        T wnd = Prefabs.Object(name).AddComponent<T>();
+        wnd.m_Skin = WindowSkin();
+        wnd.m_GUIWindow = Art.Style("window");
+        wnd.m_WindowPic = Art.Tex(name + "_window", w, h);
+        wnd.m_bakIma = Art.Tex("window_back", 16, 16);
+        return wnd;
+    }
+
+    /// <summary>A HelpWindow prefab that shows the pages of a data prefab.</summary>
+    static GameObject HelpWindow(string name, GameObject data, bool closeButton = true)
+    {
+        HelpWindow wnd = Window<HelpWindow>(name, 800, 600);
+        wnd.m_HelpUI = Art.Tex(name + "_title", 300, 80);
+        wnd.m_HelpDataPrefab = data;
+        wnd.m_ShowCloseButton = closeButton;
+        return Engine.Prefab(wnd.gameObject);
+    }
+
+    /// <summary>A HelpData (or subclass) prefab with its page pictures and the row highlight.</summary>
+    static GameObject PageData<T>(string name, int pages) where T : HelpData
+    {
+        T data = Prefabs.Object(name).AddComponent<T>();
+        data.m_HelpImages = Art.Texs(name + "_page", pages, 600, 300);
+        if (data is LoginData login) login.m_UIHighlight = Art.Tex("highlight", 235, 28);
+        return Engine.Prefab(data.gameObject);
+    }
+
+    static GameObject SetupWindow()
+    {
+        Setup wnd = Window<Setup>("setup", 800, 600);
+        wnd.m_Title = Art.Tex("setup_title", 300, 80);
+        return Engine.Prefab(wnd.gameObject);
+    }
+
+    /// <summary>The full-version panel: drawn at scale 1 and placing its buttons by the screen size, so its picture fills the screen.</summary>
+    static GameObject FullVersionWindow()
+    {
+        FullVersion wnd = Window<FullVersion>("fullversion", 1024, 768);
+        return Engine.Prefab(wnd.gameObject);
     }
 }
