@@ -516,6 +516,7 @@ public class WorldMap : MonoBehaviour
 		{
 			m_state.SetState( MainMenuMain.Inst );
 			m_CurrentLevel = -1;
+			if( m_CurrentBut ) m_CurrentBut.SetState( GUILevelMark3D.StateID.Normal );
 			m_CurrentBut = null;
 		}
 		else if( res == 1 )

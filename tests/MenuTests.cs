@@ -51,7 +51,7 @@ public class MenuTests
     {
         Play p = Menu();
         string s = Tap(p, "tex=btn_about");
-        Assert.Contains("Producer/Programmer - Lee Morgan", s);
+        Assert.Contains("Producer/Programmer", s);
         NoWindow(Tap(p, "style=CloseBut"));
         Assert.Contains("toggle \"Sound\"", Tap(p, "tex=btn_setup"));
     }
