@@ -535,7 +535,7 @@ public class ActionBase : EntityBase {
 					PlayerController.Inst.UpdateMeat(t, meat);
 					PlayerController.Inst.UpdateScore(meat);
 					
-					if(t.m_DirectEnemy!=null && t.m_DirectEnemy.m_SoldierType==GameData.ItemMapID.NULL){
+					if(t.m_DirectEnemy!=null && t.m_DirectEnemy.m_SoldierType==GameData.ItemMapID.Melee){
 						PlayerController.Inst.m_AData.MeleeKill++;
 					}
 					if(t.m_DirectEnemy!=null && t.m_DirectEnemy.m_SoldierType==GameData.ItemMapID.LongRange){
@@ -589,6 +589,9 @@ public class ActionBase : EntityBase {
 					PlayerController.Inst.m_SubPoint += point;
 				}
 			}	
+			// The bonus item is dropped where the unit dies.
+			if (t.m_BonusItem != null)
+				Instantiate(t.m_BonusItem, t.m_Transform.position, Quaternion.identity);
 			// The unit is destroyed before the battle manager is told, so the enemy count only
 			// drops once the unit's map cell is free.
 			t.DestroyMe();
@@ -958,7 +961,7 @@ public class ActionBase : EntityBase {
 				// the state machine runs again next frame.
 				m_state.RevertToPreviousState();
 				if(m_IsWeak){m_MeshRenderer.material.color = new Color(1,0.5f,0.5f);}
-				else {m_MeshRenderer.material.color = new Color(1,1,1);}
+				else {m_MeshRenderer.material.color = m_OriginColor;}
 				return;
 			}
 		}

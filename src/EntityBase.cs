@@ -25,10 +25,9 @@ public class EntityBase : ActorBase {
     protected virtual void UpdateMesh() {
         if (m_Mesh != null) {
             m_Mesh.position = m_Transform.position;
-            // Applies m_OffsetZ along the mesh's own forward axis after placing it, so the offset
-            // follows the unit's old facing for this frame.
-            m_Mesh.Translate(0f, 0f, m_OffsetZ);
+            // Turns the mesh to the unit's facing first, then applies m_OffsetZ along it.
             m_Mesh.eulerAngles = m_Transform.eulerAngles;
+            m_Mesh.Translate(0f, 0f, m_OffsetZ);
         }
     }
 

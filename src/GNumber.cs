@@ -191,8 +191,8 @@ public class GNumber : MonoBehaviour
 	
 	public void SetStringNumber(string number)
 	{
-		// Compares against the last numeric value, not the last string shown.
-		if(m_Number.ToString().CompareTo(number)==0 || m_IsShow==false){return;}		
+		// Compares against the last string shown, so an unchanged label is not redrawn.
+		if(m_StringNumber.CompareTo(number)==0 || m_IsShow==false){return;}		
 		
 		m_StringNumber = number;
 		

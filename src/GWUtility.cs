@@ -72,6 +72,7 @@ public class GWUtility : MonoBehaviour
 			{
 				data.fieldtype = gnode.m_MapData.fieldtype;
 				data.m_UpToLand = gnode.m_MapData.m_UpToLand;
+				data.m_DownToWater = gnode.m_MapData.m_DownToWater;
 			}
 		}
 	}

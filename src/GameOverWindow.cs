@@ -159,10 +159,9 @@ public class GameOverWindow : SimpleWindow
             {
                 // Each tick moves 50 points into one shell, matching the payout rate in Start.
                 m_UnitPoint -= 50;
-                // The last partial or exact block of 50 adds no shell: a score of 100 shows one
-                // increment, not two, while Start paid 2. The display can therefore differ from
-                // the saved amount.
-                if (m_UnitPoint > 0)
+                // The last partial block of 50 adds no shell, an exact one does: a score of 100
+                // shows two increments, matching the 2 that Start paid.
+                if (m_UnitPoint >= 0)
                 {
                     m_gold++;
                 }

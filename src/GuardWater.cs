@@ -71,6 +71,7 @@ public class GuardWater : ActionBase
                 m_weakCounter = 0;
             }
         }
+        m_TartPos = m_AttackTarget.m_Transform.position;
         eo.Initialize(m_AttackTarget,m_TartPos, this, m_PlayerGroupID);
         // Set after Initialize so the projectile's poison flag is the one chosen for this throw.
         eo.m_CausePoision = flag;

@@ -25,14 +25,13 @@ public class ItemBase : ActorBase {
         }
         m_Transform.position = pos;
 
-        // Stops counting once m_LiveTime reaches zero, so an item whose time lands on exactly 0
-        // stays alive until another path removes it.
+        // Stops counting once m_LiveTime reaches zero.
         if (m_LiveTime > 0) {
             m_LiveTime -= Time.deltaTime;
         }
-        // Only a negative remainder destroys the item: with 3 seconds and 0.02 second frames, it
-        // is removed on the frame that goes past zero.
-        if (m_LiveTime < 0) {
+        // A remainder of zero or less destroys the item: with 3 seconds and 0.02 second frames, it
+        // is removed on the frame that reaches zero.
+        if (m_LiveTime <= 0) {
             DestroyMe();
         }
     }

@@ -265,9 +265,9 @@ public class LevelFinishWindow : SimpleWindow
 			  if(m_unitTimer<=0 && m_UnitPoint>0)
 			  {
 				   m_UnitPoint-=50;
-				   // This adds a shell only while points are left after the step. So a score of
-				   // 120 counts 70, then 20, and adds two shells, matching 120/50 = 2.
-				   if(m_UnitPoint>0)
+				   // This adds a shell for each full 50 taken. So a score of 120 counts 70, then 20,
+				   // and adds two shells, matching 120/50 = 2, and 100 adds two as well.
+				   if(m_UnitPoint>=0)
 				   {
 				     m_gold++;
 				   }

@@ -419,11 +419,11 @@ public class PlayerController : MonoBehaviour
                 if (m_Meat > 0)
                 {
                     // After the level finishes, leftover meat is drained every frame and turned
-                    // into score. The step is 10 above 300 meat, 5 above 200, and 2 otherwise.
-                    // Each meat unit is worth 3 points. Example: 350 meat becomes 340 and the
-                    // score gains 30.
+                    // into score. The step is 10 above 300 meat, 5 above 200, 1 for the single
+                    // last meat and 2 otherwise. Each meat unit is worth 3 points. Example: 350
+                    // meat becomes 340 and the score gains 30.
                     int rem = 2;
-                    if (rem < 2)
+                    if (m_Meat < 2)
                         rem = 1;
                     else if (m_Meat > 300)
                     {

@@ -14,8 +14,8 @@ public class Trap : AttackObject
 	
 	void Start()
 	{
-		// Attack is enabled at start, so the m_excuteTime countdown only re-enables it later.
-		m_CanAttack = true;
+		// Attack stays off at start until the m_excuteTime countdown arms the trap.
+		m_CanAttack = false;
 		if(m_Sound!=null && GameManager.Inst!=null && GameManager.IsState(GameManager.MAIN.Instance) && GameData.EnableSound)
 		{
 			audio.PlayOneShot(m_Sound);
