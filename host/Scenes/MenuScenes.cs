@@ -26,8 +26,7 @@ static class MenuScenes
         menu.m_TitlePrefab = Art.Tex("title", 600, 200);
         menu.m_Backgound = Art.Tex("menu_background", 1024, 768);
         menu.m_ButtonPrefabs = new GameObject[] {
-            Prefabs.Button("btn_play", 0), Prefabs.Button("btn_help", 1),
-            Prefabs.Button("btn_about", 2), Prefabs.Button("btn_setup", 3) };
+            MenuButton("btn_play", 0), MenuButton("btn_help", 1), MenuButton("btn_about", 2), MenuButton("btn_setup", 3) };
         menu.m_FadeImage = Prefabs.Fade(FadeImage.TYPEID.FadeIn);
         menu.m_Music = Art.Clip("menu_music", 30f);
         menu.m_ButtonSound = Art.Clip("button");
@@ -40,6 +39,14 @@ static class MenuScenes
     }
 
     /// <summary>The skin of the menu's windows: every style they ask for by name, with a picture where one is measured.</summary>
+    /// <summary>A menu button centred on its place in the column.</summary>
+    static GameObject MenuButton(string name, int id)
+    {
+        GUIButton b = Prefabs.Button<GUIButton>(name, id, 200, 50);
+        b.m_CenterAlign = true;
+        return b.gameObject;
+    }
+
     static GUISkin WindowSkin()
     {
         GUISkin skin = Art.Skin("windowskin", ("CloseBut", 64, 64), ("butnext", 64, 64), ("butprevious", 64, 64),
