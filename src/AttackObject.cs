@@ -117,8 +117,8 @@ public class AttackObject : EntityBase
         if (m_CanAttack == false)
             return;
 
-        // Only units tagged Enemy or Guards are hit.
-        if (col.tag.CompareTo("Enemy") != 0 && col.tag.CompareTo("Guards") != 0)
+        // Only units tagged Enemy or Guard are hit.
+        if (col.tag.CompareTo("Enemy") != 0 && col.tag.CompareTo("Guard") != 0)
             return;
 
         ActionBase target = col.GetComponent<ActionBase>();

@@ -62,7 +62,7 @@ public class PoisionObject : AttackObject
     {
         // Poison replaces the base hit: it does not check m_CanAttack and never destroys the cloud
         // on contact.
-        if (col.tag.CompareTo("Enemy") != 0 && col.tag.CompareTo("Guards") != 0)
+        if (col.tag.CompareTo("Enemy") != 0 && col.tag.CompareTo("Guard") != 0)
             return;
 
         ActionBase target = col.GetComponent<ActionBase>();

@@ -180,8 +180,8 @@ public class ThrowObject : EntityBase
 			return;
 		}
 		
-		// Only colliders tagged Enemy or Guards are handled; everything else passes through.
-		if(col.tag.CompareTo("Enemy")!=0 && col.tag.CompareTo("Guards")!=0)
+		// Only colliders tagged Enemy or Guard are handled; everything else passes through.
+		if(col.tag.CompareTo("Enemy")!=0 && col.tag.CompareTo("Guard")!=0)
 		{
 			return;
 		}

@@ -222,13 +222,19 @@ public class BattleTests
         Assert.Empty(Objs(s, "enemy_basic1(Clone)"));
         Assert.Equal(344, Meat(s));
 
-        // Cage, poison and stone each cost their price.
-        foreach (var (item, tile, cost) in new[] { ("Trap_Land", 13, 40), ("Trap_Poision", 14, 80), ("Stone", 2, 20) })
+        // Cage, stone and poison each cost their price. Poison dropped before the next carrier
+        // poisons it (20% of its life each 1.5 s); the cage it walks into hurts it by 3 and is used up.
+        foreach (var (item, tile, cost) in new[] { ("Trap_Land", 13, 40), ("Stone", 2, 20), ("Trap_Poision", 4, 80) })
         {
+            if (item == "Trap_Poision") s = Until(p, x => Objs(x, "enemy_basic2(Clone)").Count > 0, 10, 0.1f);
             int meat = Meat(s);
             s = Place(p, item, RoadTile(s, tile));
             Assert.Equal(meat - cost, Meat(s));
         }
+        s = Until(p, x => Objs(x, "cage(Clone)").Count == 0, 10, 0.1f);
+        ActionBase carrier = GameObject.Find("enemy_basic2(Clone)").GetComponent<ActionBase>();
+        Assert.True(carrier.m_Poision.m_isPoision);
+        Assert.Equal(7 - 1.4f - 3, carrier.m_Life, 3);
     }
 
     [Fact]
@@ -356,13 +362,16 @@ public class BattleTests
         Assert.NotEqual(ground, Obj(s, "Ground"));
 
         // Replay reloads the level; the other buttons go to the world map and the menu.
-        s = p.Do("click " + TexAt(s, "btn_pause(Clone)"), "wait 0.5");
-        s = p.Do("click " + Btn(s, "replay"), "wait 1");
-        Assert.Equal(2, Regex.Matches(p.Log, "Loaded scene SP_1").Count);
-        s = p.Do("wait 1.6");
-        s = p.Do("click " + TexAt(s, "btn_pause(Clone)"), "wait 0.5");
-        s = p.Do("click " + Btn(s, "ButHelp"), "wait 1");
-        Assert.StartsWith("scene WorldMap", s);
+        foreach (var (button, scene) in new[] { ("replay", "SP_1"), ("ButHelp", "WorldMap"), ("return", "MainMenu") })
+        {
+            if (!s.StartsWith("scene SP_1")) Application.LoadLevel("SP_1");
+            s = p.Do("wait 1.7");
+            s = p.Do("click " + TexAt(s, "btn_pause(Clone)"), "wait 0.5");
+            int log = p.Log.Length;
+            s = p.Do("click " + Btn(s, button), "wait 1");
+            Assert.StartsWith("scene " + scene, s);
+            Assert.Contains("Loaded scene " + scene, p.Log.Substring(log));
+        }
     }
 
     [Fact]
@@ -379,9 +388,23 @@ public class BattleTests
         Assert.Equal(GameData.Gold, PlayerPrefs.GetInt("gold"));
         s = p.Do("wait 3");
         Assert.Equal(GameData.Gold, LabelAfter(s, "Shell"));
-        s = p.Do("click " + Btn(s, "replay"), "wait 1");
-        Assert.StartsWith("scene SP_32", s);
-        Assert.Equal(2, Regex.Matches(p.Log, "Loaded scene SP_32").Count);
+
+        // Replay reloads the level; the other buttons go to the world map and the menu (each
+        // after another loss, brought on at once).
+        foreach (var (button, scene) in new[] { ("replay", "SP_32"), ("ButHelp", "WorldMap"), ("return", "MainMenu") })
+        {
+            if (button != "replay")
+            {
+                if (!s.StartsWith("scene SP_32")) Application.LoadLevel("SP_32");
+                p.Do("wait 1.7");
+                PlayerController.Inst.SetDamage(20);
+                s = p.Do("wait 6.5");
+            }
+            int log = p.Log.Length;
+            s = p.Do("click " + Btn(s, button), "wait 1");
+            Assert.StartsWith("scene " + scene, s);
+            Assert.Contains("Loaded scene " + scene, p.Log.Substring(log));
+        }
     }
 
     [Fact]
@@ -452,6 +475,20 @@ public class BattleTests
         string s = p.Do("wait 0.5");
         Assert.Equal(0, Meat(s));
         Assert.Equal(21, Score(s));
+    }
+
+    [Fact]
+    public void ABatsSpitHurtsAFlyerTheBeastMasterCannotReach()
+    {
+        // Its shot leaves its own body (a shot touching any guard is used up).
+        Play p = Main(4, Key.BeastMaster, Key.Fly);
+        string s = Place(p, "BeastMaster", GuardTile(p.Screen, 3));
+        s = Place(p, "Fly", GuardTile(s, 5));
+        Assert.Single(Objs(s, "bat(Clone)"));
+        Until(p, x => Objs(x, "enemy_fly1(Clone)").Count > 0, 40, 0.5f);
+        ActionBase fly = GameObject.Find("enemy_fly1(Clone)").GetComponent<ActionBase>();
+        Until(p, x => fly.m_Life < fly.m_MaxLife, 5, 0.1f);
+        Assert.True(fly.transform.position.x < 5);
     }
 
     [Fact]

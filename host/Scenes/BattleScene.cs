@@ -370,7 +370,8 @@ static class BattleScene
         return Engine.Prefab(go);
     }
 
-    /// <summary>Adds the chain of child joints a model's bone lookup needs.</summary>
+    /// <summary>Adds the chain of child joints a model's bone lookup needs; the last one (the hand a
+    /// shot starts from) is in front of the body at mid-height, clear of the unit's own collider.</summary>
     static void Joints(GameObject model, params string[] names)
     {
         Transform parent = model.transform;
@@ -380,6 +381,7 @@ static class BattleScene
             t.parent = parent;
             parent = t;
         }
+        parent.localPosition = new Vector3(0, 0.5f, 0.7f);
         Engine.Prefab(model);
     }
 
