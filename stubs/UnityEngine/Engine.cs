@@ -401,7 +401,7 @@ namespace UnityEngine
             if (cam != null)
                 foreach (var c in colliders)
                 {
-                    if (!c.IsAlive || !c.go.IsLive || !c.enabled) continue;
+                    if (!c.IsAlive || !c.go.IsLive) continue;
                     var sp = cam.WorldToScreenPoint(c.WorldCenter);
                     if (sp.z <= 0) continue;
                     sb.Append("object ").Append(c.name).Append(" tag=").Append(c.go.tag).Append(" layer=").Append(c.go.layer)
@@ -508,7 +508,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && upEdge;
         public static float GetAxis(string axisName) => axisName == "Mouse X" ? axisX : axisName == "Mouse Y" ? axisY : 0f;
         public static Touch[] touches => new Touch[0];
-        public static int touchCount => 0;
         public static bool multiTouchEnabled { get; set; } = true;
     }
 

@@ -20,9 +20,7 @@ namespace UnityEngine
     public class GUIStyleState
     {
         [SerializeField] Texture m_Background;
-        [SerializeField] Color m_TextColor = Color.black;
         public Texture background { get => m_Background; set => m_Background = value; }
-        public Color textColor { get => m_TextColor; set => m_TextColor = value; }
     }
 
     [Serializable]
@@ -31,24 +29,14 @@ namespace UnityEngine
         [SerializeField] string m_Name = "";
         [SerializeField] GUIStyleState m_Normal = new GUIStyleState();
         [SerializeField] TextAnchor m_Alignment;
-        [SerializeField] int m_FontSize;
 
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other)
-        {
-            if (other == null) return;
-            m_Name = other.m_Name; m_Alignment = other.m_Alignment; m_FontSize = other.m_FontSize;
-            m_Normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
-        }
         public string name { get => m_Name; set => m_Name = value ?? ""; }
-        public GUIStyleState normal { get => m_Normal; set => m_Normal = value; }
+        public GUIStyleState normal { get => m_Normal; }
         public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
-        public static GUIStyle none => new GUIStyle { name = "none" };
 
         /// A style name where a style is wanted: looked up in the current GUI.skin.
         public static implicit operator GUIStyle(string str) => GUI.skin.GetStyle(str);
-        public override string ToString() => name;
     }
 
     /// Styles by name, created on first ask and then kept (the host may pre-set their backgrounds).
@@ -61,13 +49,12 @@ namespace UnityEngine
             if (!styles.TryGetValue(styleName, out var s)) styles[styleName] = s = new GUIStyle { name = styleName };
             return s;
         }
-        void Set(string n, GUIStyle s) => styles[n] = s ?? new GUIStyle { name = n };
-        public GUIStyle box { get => GetStyle("box"); set => Set("box", value); }
-        public GUIStyle label { get => GetStyle("label"); set => Set("label", value); }
-        public GUIStyle button { get => GetStyle("button"); set => Set("button", value); }
-        public GUIStyle toggle { get => GetStyle("toggle"); set => Set("toggle", value); }
-        public GUIStyle textField { get => GetStyle("textfield"); set => Set("textfield", value); }
-        public GUIStyle window { get => GetStyle("window"); set => Set("window", value); }
+        public GUIStyle box { get => GetStyle("box"); }
+        public GUIStyle label { get => GetStyle("label"); }
+        public GUIStyle button { get => GetStyle("button"); }
+        public GUIStyle toggle { get => GetStyle("toggle"); }
+        public GUIStyle textField { get => GetStyle("textfield"); }
+        public GUIStyle window { get => GetStyle("window"); }
     }
 
     /// IMGUI: one OnGUI pass per frame; controls are keyed by (owner, window, call index) and

@@ -102,13 +102,12 @@ namespace UnityEngine
         float playLeft = -1f;
         readonly List<float> shots = new List<float>();
         public AudioClip clip { get; set; }
-        public bool loop { get; set; }
         public bool isPlaying => playLeft > 0 || shots.Count > 0;
 
         public void Play()
         {
             if (clip == null) return;
-            playLeft = loop ? float.PositiveInfinity : clip.length;
+            playLeft = clip.length;
             Engine.Write("Sound: " + clip.name);
         }
         public void Stop() { playLeft = -1f; shots.Clear(); }
@@ -128,7 +127,7 @@ namespace UnityEngine
         internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
         {
             base.CopyFrom(src, map);
-            var s = (AudioSource)src; clip = s.clip; loop = s.loop;
+            var s = (AudioSource)src; clip = s.clip;
         }
     }
 
@@ -143,9 +142,8 @@ namespace UnityEngine
             foreach (var kv in source.textures) textures[kv.Key] = kv.Value;
         }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Texture mainTexture { set => SetTexture("_MainTex", value); }
         public void SetTexture(string propertyName, Texture texture) => textures[propertyName] = texture;
-        public Texture GetTexture(string propertyName) => textures.TryGetValue(propertyName, out var t) ? t : null;
         internal override Object CloneAsset() => new Material(this) { name = name + "(Clone)" };
     }
 
@@ -159,17 +157,14 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get => shared.Length > 0 ? shared[0] : null;
-            set { shared = new[] { value }; instanced = false; }
         }
         public Material material
         {
             get { Instance(); return shared.Length > 0 ? shared[0] : null; }
-            set { shared = new[] { value }; instanced = true; }
         }
         public Material[] materials
         {
             get { Instance(); return (Material[])shared.Clone(); }
-            set { shared = (Material[])(value ?? new Material[0]).Clone(); instanced = true; }
         }
         void Instance()
         {
@@ -246,16 +241,10 @@ namespace UnityEngine
         static void Set(string key, char type, string value) { D[key] = (type, value); Save(); }
         public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
         public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
-        public static void SetString(string key, string value) => Set(key, 's', value ?? "");
 
         public static int GetInt(string key, int defaultValue = 0) =>
             D.TryGetValue(key, out var v) && v.Item1 == 'i' && int.TryParse(v.Item2, NumberStyles.Integer, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) =>
             D.TryGetValue(key, out var v) && v.Item1 == 'f' && float.TryParse(v.Item2, NumberStyles.Float, CultureInfo.InvariantCulture, out var r) ? r : defaultValue;
-        public static string GetString(string key, string defaultValue = "") =>
-            D.TryGetValue(key, out var v) && v.Item1 == 's' ? v.Item2 : defaultValue;
-        public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !IsAlive;
         public override int GetHashCode() => id.GetHashCode();
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, position, rotation);
@@ -65,10 +64,8 @@ namespace UnityEngine
         public string tag { get => m_tag; set => m_tag = value ?? "Untagged"; }
         public int layer { get; set; }
         public Transform transform => tr;
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && (tr.par == null || tr.par.go.activeInHierarchy);
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
         internal bool IsPrefab => prefab || (tr.par != null && tr.par.go.IsPrefab);
         internal bool IsLive => IsAlive && !IsPrefab && activeInHierarchy;
 
@@ -94,8 +91,7 @@ namespace UnityEngine
                 throw new ArgumentException("AddComponent: not a concrete component type: " + componentType);
             if (componentType == typeof(Transform)) return tr;
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
+                if (rc.m_Type0 != null && !rc.m_Type0.IsAbstract && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = AddRaw(componentType);
             if (c is MonoBehaviour) Serializer.FillDefaults(c, 0);
             if (!Engine.Building && Engine.suspendAwake == 0) Engine.TryAwake(c);
@@ -140,10 +136,7 @@ namespace UnityEngine
         public Animation animation => GetComponent<Animation>();
         public AudioSource audio => GetComponent<AudioSource>();
         public Renderer renderer => GetComponent<Renderer>();
-        public Collider collider => GetComponent<Collider>();
-        public Camera camera => GetComponent<Camera>();
         public GUITexture guiTexture => GetComponent<GUITexture>();
-        public GUIText guiText => GetComponent<GUIText>();
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
@@ -177,17 +170,12 @@ namespace UnityEngine
         public override string name { get => go != null ? go.name : ""; set { if (go != null) go.name = value; } }
 
         public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public Component GetComponent(string type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
 
         public Animation animation => go.animation;
         public AudioSource audio => go.audio;
         public Renderer renderer => go.renderer;
-        public Collider collider => go.collider;
-        public Camera camera => go.camera;
         public GUITexture guiTexture => go.guiTexture;
-        public GUIText guiText => go.guiText;
 
         /// Copies this component's state from the original being instantiated (map redirects in-hierarchy references).
         internal virtual void CopyFrom(Component src, Dictionary<Object, Object> map) { }
@@ -232,9 +220,7 @@ namespace UnityEngine
         internal readonly List<Transform> kids = new List<Transform>();
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Transform parent { get => par; set => SetParent(value); }
         public Transform root { get { var t = this; while (t.par != null) t = t.par; return t; } }
         public int childCount => kids.Count;
@@ -253,9 +239,6 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         internal Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         internal Vector3 InverseTransformPoint(Vector3 p)
@@ -283,27 +266,20 @@ namespace UnityEngine
             p?.kids.Add(this);
         }
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo)
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+        public void Translate(Vector3 translation)
         {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
+            position += rotation * translation;
         }
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        public void Rotate(Vector3 eulerAngles, Space relativeTo)
+        public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            var q = Quaternion.Euler(eulerAngles);
-            if (relativeTo == Space.Self) lr = lr * q;
-            else rotation = q * rotation;
+            lr = lr * Quaternion.Euler(xAngle, yAngle, zAngle);
         }
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position); }
+        public void LookAt(Vector3 worldPosition)
         {
             var d = worldPosition - position;
-            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
+            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, Vector3.up);
         }
 
         /// Path search "a/b/c" through direct children by name.
@@ -323,13 +299,12 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -345,9 +320,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal Type m_Type0, m_Type1;
+        internal Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 
 #pragma warning disable SYSLIB0050 // [Serializable]/[NonSerialized] are read as Unity's serialisation markers

@@ -66,16 +66,15 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         internal virtual Vector3 WorldCenter => transform.position;
         internal virtual Shape GetShape() => default;
-        internal virtual bool Hit(Ray ray, out float t, out Vector3 normal) { t = 0; normal = default; return false; }
+        internal virtual bool Hit(Ray ray, out float t) { t = 0; return false; }
 
         internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
         {
             var s = (Collider)src;
-            enabled = s.enabled; isTrigger = s.isTrigger;
+            isTrigger = s.isTrigger;
         }
     }
 
@@ -99,9 +98,9 @@ namespace UnityEngine
         }
 
         /// Slab test in the box's local space (affine, so t is the world distance along the unit direction). No hit from inside.
-        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        internal override bool Hit(Ray ray, out float t)
         {
-            t = 0; normal = default;
+            t = 0;
             var s = transform.lossyScale;
             if (Math.Abs(s.x) < 1e-9f || Math.Abs(s.y) < 1e-9f || Math.Abs(s.z) < 1e-9f) return false;
             var rot = transform.rotation;
@@ -112,23 +111,21 @@ namespace UnityEngine
             d = new Vector3(d.x / s.x, d.y / s.y, d.z / s.z);
             Vector3 lo = center - size * 0.5f, hi = center + size * 0.5f;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            int axis = -1; float sign = 0;
+            int axis = -1;
             for (int i = 0; i < 3; i++)
             {
                 float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
                 float a = i == 0 ? Math.Min(lo.x, hi.x) : i == 1 ? Math.Min(lo.y, hi.y) : Math.Min(lo.z, hi.z);
                 float b = i == 0 ? Math.Max(lo.x, hi.x) : i == 1 ? Math.Max(lo.y, hi.y) : Math.Max(lo.z, hi.z);
                 if (Math.Abs(di) < 1e-12f) { if (oi < a || oi > b) return false; continue; }
-                float t1 = (a - oi) / di, t2 = (b - oi) / di, sg = -1;
-                if (t1 > t2) { (t1, t2) = (t2, t1); sg = 1; }
-                if (t1 > tmin) { tmin = t1; axis = i; sign = sg; }
+                float t1 = (a - oi) / di, t2 = (b - oi) / di;
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > tmin) { tmin = t1; axis = i; }
                 if (t2 < tmax) tmax = t2;
                 if (tmin > tmax) return false;
             }
             if (tmin < 0 || axis < 0) return false;
             t = tmin;
-            var n = axis == 0 ? new Vector3(sign / s.x, 0, 0) : axis == 1 ? new Vector3(0, sign / s.y, 0) : new Vector3(0, 0, sign / s.z);
-            normal = (rot * n).normalized;
             return true;
         }
 
@@ -152,9 +149,9 @@ namespace UnityEngine
             return new Shape { sphere = true, c = c, r = r, min = c - Vector3.one * r, max = c + Vector3.one * r };
         }
 
-        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        internal override bool Hit(Ray ray, out float t)
         {
-            t = 0; normal = default;
+            t = 0;
             var c = WorldCenter; float r = WorldRadius;
             var oc = ray.origin - c;
             float b = Vector3.Dot(oc, ray.direction), cc = oc.sqrMagnitude - r * r;
@@ -162,9 +159,7 @@ namespace UnityEngine
             float disc = b * b - cc;
             if (disc < 0) return false;
             t = -b - (float)Math.Sqrt(disc);
-            if (t < 0) return false;
-            normal = (ray.GetPoint(t) - c).normalized;
-            return true;
+            return t >= 0;
         }
 
         internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
@@ -176,22 +171,21 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
         static HashSet<(long, long)> overlapping = new HashSet<(long, long)>();
 
-        static IEnumerable<Collider> Active() => Engine.colliders.Where(c => c.IsAlive && c.enabled && c.go.IsLive);
+        static IEnumerable<Collider> Active() => Engine.colliders.Where(c => c.IsAlive && c.go.IsLive);
 
         /// Nearest hit among enabled colliders whose layer is in layerMask.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             hitInfo = default;
             float best = float.PositiveInfinity;
             foreach (var c in Active())
             {
                 if ((layerMask & (1 << c.go.layer)) == 0) continue;
-                if (!c.Hit(ray, out var t, out var n) || t > distance || t >= best) continue;
+                if (!c.Hit(ray, out var t) || t > distance || t >= best) continue;
                 best = t;
-                hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t), normal = n };
+                hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(t) };
             }
             return best < float.PositiveInfinity;
         }
