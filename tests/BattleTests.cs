@@ -14,7 +14,7 @@ public class BattleTests
 {
     // ---------------------------------------------------------------- arrangement and screen reading
 
-    const int ForcePlayLevel = 8, NightLevel = 17;
+    const int ForcePlayLevel = 8, NightLevel = 17, Road = 4;
 
     /// <summary>A fresh game whose logo has read the save; the given keys are unlocked (as earlier
     /// wins would), then level n is loaded as the world map does. Stops at READY.</summary>
@@ -149,6 +149,32 @@ public class BattleTests
         s = Until(p, x => Objs(x, "enemy_basic1(Clone)").Count == 0, 15);
         Assert.Equal("1/2", Hud(p.Do("wait 3"))[1]);
         Assert.Equal("2/2", Hud(p.Do("wait 1.5"))[1]);
+    }
+
+    [Fact]
+    public void EnemiesWalkAroundABlockedTileAndWaitWhenNoWayIsOpen()
+    {
+        Play p = Main(1);
+        // A rock on the road, as a level's blocked GridNode would be.
+        GWUtility.Instance.m_map.SetBlock(3.5f, Road + 0.5f, 1, 0, 0);
+        Until(p, x => Objs(x, "enemy_basic1(Clone)").Count > 0, 4);
+        Transform enemy = GameObject.Find("enemy_basic1(Clone)").transform;
+        bool passed = false;
+        for (int i = 0; i < 200 && !passed; ++i)
+        {
+            p.Do("wait 0.05");
+            Assert.False((int)enemy.position.x == 3 && (int)enemy.position.z == Road, "walked onto the rock");
+            passed = enemy.position.x > 4.5f;
+        }
+        Assert.True(passed);
+        // A wall across the whole map before the home: the enemy stops and the home is not hit.
+        for (int z = 0; z < 12; ++z) GWUtility.Instance.m_map.SetBlock(7.5f, z + 0.5f, 1, 0, 0);
+        p.Do("wait 2");
+        Vector3 at = enemy.position;
+        string s = p.Do("wait 4");
+        Assert.True(Vector3.Distance(at, enemy.position) < 0.01f);
+        Assert.True(enemy.position.x < 7);
+        Assert.Equal(20, Life(s));
     }
 
     [Fact]
