@@ -15,8 +15,6 @@ namespace GridWorld
 		readonly Map m_Map;
 		readonly bool m_IsBlock;
 		readonly int m_Size;			// footprint side in tiles
-		readonly int m_Group;			// kept with the block; not used for passability
-		readonly float m_MoveSpeed;		// kept with the block
 		float m_X, m_Z;					// the unit's position, followed by MoveToTargetNode
 		bool m_Moving;
 		bool m_Active = true;			// false after Clear: the block is no longer moved
@@ -29,6 +27,7 @@ namespace GridWorld
 		float[] m_Path = new float[32];
 		int m_Count, m_Next;
 		
+		/// <summary>The group and move speed are taken as ActionBase gives them; passability uses neither.</summary>
 		public PathFinder(Map map,float x,float z,bool isBlock,int size,int group,float moveSpeed)
 		{
 			m_Map = map;
@@ -36,8 +35,6 @@ namespace GridWorld
 			m_Z = z;
 			m_IsBlock = isBlock;
 			m_Size = Map.FootSize(size);
-			m_Group = group;
-			m_MoveSpeed = moveSpeed;
 			if(m_IsBlock)
 				Hold();
 		}
@@ -327,20 +324,10 @@ namespace GridWorld
 			return (bx-ax)*(bx-ax)+(bz-az)*(bz-az);
 		}
 		
-		// Same convention as Core.PolarAngle2D: 0 faces +Z, 90 faces +X, pure -X gives -90 and equal
-		// points give 0.
+		// Heading from a to b as Core.PolarAngle2D gives it: 0 faces +Z, 90 faces +X.
 		static float Yaw(float ax,float az,float bx,float bz)
 		{
-			double dx = bx-ax, dz = bz-az;
-			double g = System.Math.Sqrt(dx*dx+dz*dz);
-			if(g == 0)
-				return 0;
-			double r = System.Math.Asin(System.Math.Max(-1.0,System.Math.Min(1.0,dx/g)))*180/System.Math.PI;
-			if(dz < 0)
-				r = 180-r;
-			else if(dx < 0 && dz > 0)
-				r += 360;
-			return (float)r;
+			return Core.PolarAngle2D(new UnityEngine.Vector3(ax,0,az),new UnityEngine.Vector3(bx,0,bz));
 		}
 		
 		// cur turned toward desired by at most step degrees, the short way round. Reaching it returns
