@@ -48,6 +48,18 @@ static class Prefabs
         return Engine.Prefab(go);
     }
 
+    /// <summary>A window prefab of a SimpleWindow kind: its skin, the window style, its picture NAME_window and a dim backdrop.</summary>
+    public static T Window<T>(string name, GUISkin skin, int w, int h, string backdrop = "window_back") where T : SimpleWindow
+    {
+        T wnd = Object(name).AddComponent<T>();
+        wnd.m_Skin = skin;
+        wnd.m_GUIWindow = Art.Style("window");
+        wnd.m_WindowPic = Art.Tex(name + "_window", w, h);
+        wnd.m_bakIma = Art.Tex(backdrop, 16, 16);
+        Engine.Prefab(wnd.gameObject);
+        return wnd;
+    }
+
     /// <summary>A GUIText prefab (level texts, shop prices).</summary>
     public static GameObject Text2D(string name)
     {
@@ -113,7 +125,9 @@ static class Prefabs
             item.m_CanFreeze = true;
             item.m_FreezeTime = 5f;
             item.m_TimerSkinPrefab = Art.Tex("freeze", 80, 60);
-            item.m_GuardPrefab = units != null ? units[i] : null;
+            item.m_GuardPrefab = units?[i];
+            // A unit is worth what its button costs (the sale refund starts from it).
+            if (units?[i].GetComponent<ActionBase>() is ActionBase unit) unit.m_Cost = item.m_Cost;
             pc.m_ButtonPrefabs[i] = item.gameObject;
         }
         pc.m_FlashButtonObjs = new GameObject[] { Button("btn_sale", 0, 64, 64), Button("btn_upgrade", 1, 64, 64) };

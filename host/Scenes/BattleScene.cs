@@ -119,10 +119,6 @@ static class BattleScene
         // The player, with the shared controller prefab and its battle-only parts.
         GameObject pco = Prefabs.PlayerController(PlayerController.StateID.Battle, units);
         PlayerController pc = pco.GetComponent<PlayerController>();
-        // A unit is worth what its button costs (the sale refund starts from it).
-        for (int i = 0; i < units.Length; ++i)
-            if (units[i].GetComponent<ActionBase>() != null)
-                units[i].GetComponent<ActionBase>().m_Cost = pc.m_ButtonPrefabs[i].GetComponent<GUIButtonItem>().m_Cost;
         // The free-meat button (item MEAT) that the forced-play toolbar holds.
         GUIButtonItem mb = Prefabs.Button<GUIButtonItem>("unit_MEAT", (int)GameData.ItemMapID.MEAT, 80, 60);
         mb.m_ItemID = GameData.ItemMapID.MEAT;
@@ -205,17 +201,11 @@ static class BattleScene
         return Engine.Prefab(go);
     }
 
-    /// <summary>A result or pause window: picture, backdrop and the skin with its button styles.</summary>
+    /// <summary>A result or pause window: the skin with its button styles, and the pictures of its kind.</summary>
     static GameObject Window<T>(string name) where T : SimpleWindow
     {
-        GameObject go = Prefabs.Object(name + "_window");
-        T w = go.AddComponent<T>();
-        w.m_WindowPic = Art.Tex(name + "_window", 600, 450);
-        w.m_bakIma = Art.Tex("backdrop", 16, 16);
-        w.m_GUIWindow = Art.Style("window");
-        w.m_Skin = Art.Skin("windowskin", ("CloseBut", 80, 80), ("return", 80, 80), ("ButHelp", 80, 80),
-            ("replay", 80, 80), ("butnext", 80, 80), ("toggle", 120, 40));
-        w.m_Skin.toggle.normal.background = Art.Tex("toggle", 120, 40);
+        T w = Prefabs.Window<T>(name, Art.Skin("windowskin", ("CloseBut", 80, 80), ("return", 80, 80), ("ButHelp", 80, 80),
+            ("replay", 80, 80), ("butnext", 80, 80), ("toggle", 120, 40)), 600, 450, "backdrop");
         GameObject fade = Prefabs.Fade(FadeImage.TYPEID.FadeIn);
         if (w is GamePauseWindow p) { p.m_UIPause = Art.Tex("ui_pause", 300, 60); p.m_FadeInObj = fade; }
         if (w is GameOverWindow o)
@@ -233,7 +223,7 @@ static class BattleScene
             f.m_Icons = new Texture[] { Art.Tex("icon_health", 40, 40), Art.Tex("icon_score", 40, 40), Art.Tex("icon_shell", 40, 40) };
             f.m_FadeInObj = fade;
         }
-        return Engine.Prefab(go);
+        return w.gameObject;
     }
 
     static GameObject BonusWindow(GameObject finish)
@@ -332,18 +322,24 @@ static class BattleScene
 
     static readonly string[] Clips = { "idle1", "run", "attack", "fail", "sleep", "hurt" };
 
-    /// <summary>A guard or pet of the player: model, weapon models, shots, life bar, selection ring.</summary>
-    static GameObject Guard<T>(string name, GameData.ItemMapID id, float life, float power, float dist,
-        ActionBase.BattleTypeID battle, bool ground, bool air, bool water, GameObject shot = null) where T : ActionBase
+    /// <summary>What every guard and enemy has: its sound source, a body-sized collider, and its kind of ActionBase.</summary>
+    static T Unit<T>(string name, string tag, int layer) where T : ActionBase
     {
         GameObject go = Prefabs.Object(name);
-        go.tag = "Guards";
-        go.layer = CharacterLayer;
+        go.tag = tag;
+        go.layer = layer;
         go.AddComponent<AudioSource>();
         BoxCollider c = go.AddComponent<BoxCollider>();
         c.center = new Vector3(0, 0.5f, 0);
         c.size = new Vector3(0.8f, 1, 0.8f);
-        T a = go.AddComponent<T>();
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>A guard or pet of the player: model, weapon models, shots, life bar, selection ring.</summary>
+    static GameObject Guard<T>(string name, GameData.ItemMapID id, float life, float power, float dist,
+        ActionBase.BattleTypeID battle, bool ground, bool air, bool water, GameObject shot = null) where T : ActionBase
+    {
+        T a = Unit<T>(name, "Guards", CharacterLayer);
         Stats(a, ActionBase.PlayerGroupID.None, id, life, power, dist, 0);
         a.m_BattleType = battle;
         a.m_DefenseType = ActionBase.DefenseTypeID.LightArmored;
@@ -367,7 +363,7 @@ static class BattleScene
         if (a is Wizard wz) { wz.m_WeaponPrefabs = weapons; wz.m_MusicFXPrefab = Prefabs.Model("music_fx").transform; }
         if (a is GuardWolf wf) wf.m_ThrowObject = shots;
         if (a is GuardWater wt) wt.m_ThrowObject = shot;
-        return Engine.Prefab(go);
+        return Engine.Prefab(a.gameObject);
     }
 
     /// <summary>Adds the chain of child joints a model's bone lookup needs; the last one (the hand a
@@ -382,7 +378,6 @@ static class BattleScene
             parent = t;
         }
         parent.localPosition = new Vector3(0, 0.5f, 0.7f);
-        Engine.Prefab(model);
     }
 
     /// <summary>An item the player drops on a road or water tile; it acts on the units that touch it.</summary>
@@ -422,14 +417,7 @@ static class BattleScene
     /// <summary>An enemy of the Red group: it walks (or flies) to the home and hits what it meets.</summary>
     static GameObject Enemy<T>(string name, ActionBase.EnemyID id, float life, float speed, int cost, GameObject bonus) where T : ActionBase
     {
-        GameObject go = Prefabs.Object(name);
-        go.tag = "Enemy";
-        go.layer = EnemyLayer;
-        go.AddComponent<AudioSource>();
-        BoxCollider c = go.AddComponent<BoxCollider>();
-        c.center = new Vector3(0, 0.5f, 0);
-        c.size = new Vector3(0.8f, 1, 0.8f);
-        T a = go.AddComponent<T>();
+        T a = Unit<T>(name, "Enemy", EnemyLayer);
         Stats(a, ActionBase.PlayerGroupID.None, GameData.ItemMapID.NULL, life, 1, 1, cost);
         a.m_enemyID = id;
         a.m_MoveSpeed = speed;
@@ -443,7 +431,7 @@ static class BattleScene
         a.m_BonusItem = bonus;
         a.m_DeathSound = Art.Clip(name + "_death");
         a.m_MeshPrefab = Prefabs.Model(name + "_model", Clips).transform;
-        return Engine.Prefab(go);
+        return Engine.Prefab(a.gameObject);
     }
 
     /// <summary>The meat an enemy drops; a click collects it.</summary>

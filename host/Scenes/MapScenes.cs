@@ -78,7 +78,7 @@ static class MapScenes
         GameObject data = Prefabs.Object("AchiveData");
         data.AddComponent<AchiveData>();
         // Tall enough for the whole list to show without scrolling (the stand-in draws no scroll bar).
-        HelpWindow achievements = Window<HelpWindow>("achievements", 830);
+        HelpWindow achievements = Prefabs.Window<HelpWindow>("achievements", WindowSkin("achievements"), 700, 830);
         achievements.m_HelpUI = Art.Tex("achievements_title", 300, 60);
         achievements.m_HelpDataPrefab = Engine.Prefab(data);
         achievements.m_ShowCloseButton = false;
@@ -126,7 +126,7 @@ static class MapScenes
         camp.m_RayLayer = 1 << RayLayer;
         camp.m_SmallButtons = new[] { Prefabs.Button("btn_exit", 0, 80, 50) };
         camp.m_FadeIn = Prefabs.Fade(FadeImage.TYPEID.FadeIn);
-        ActorInfoWindow info = Window<ActorInfoWindow>("actorinfo");
+        ActorInfoWindow info = Prefabs.Window<ActorInfoWindow>("actorinfo", WindowSkin("actorinfo"), 700, 560);
         info.m_Title = Art.Tex("actorinfo_title", 300, 60);
         camp.m_InfoWindow = info.gameObject;
 
@@ -147,17 +147,6 @@ static class MapScenes
         }
     }
 
-    /// <summary>A window prefab of a SimpleWindow kind, with the styles its close buttons read.</summary>
-    static T Window<T>(string name, int height = 560) where T : SimpleWindow
-    {
-        GameObject go = Prefabs.Object(name);
-        T w = go.AddComponent<T>();
-        w.m_GUIWindow = Art.Style("window");
-        w.m_Skin = Art.Skin(name + "skin", ("CloseBut", 100, 40), ("butbonus", 100, 40));
-        w.m_Skin.textField.normal.background = Art.Tex("textfield", 200, 30);
-        w.m_WindowPic = Art.Tex(name + "_window", 700, height);
-        w.m_bakIma = Art.Tex("window_back", 16, 16);
-        Engine.Prefab(go);
-        return w;
-    }
+    /// <summary>The skin of a map window, with the styles its close buttons read.</summary>
+    static GUISkin WindowSkin(string name) => Art.Skin(name + "skin", ("CloseBut", 100, 40), ("butbonus", 100, 40), ("textfield", 200, 30));
 }

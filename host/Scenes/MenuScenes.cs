@@ -38,7 +38,6 @@ static class MenuScenes
             : HelpWindow("login", PageData<LoginData>("logindata", 0), closeButton: false);
     }
 
-    /// <summary>The skin of the menu's windows: every style they ask for by name, with a picture where one is measured.</summary>
     /// <summary>A menu button centred on its place in the column.</summary>
     static GameObject MenuButton(string name, int id)
     {
@@ -47,35 +46,18 @@ static class MenuScenes
         return b.gameObject;
     }
 
-    static GUISkin WindowSkin()
-    {
-        GUISkin skin = Art.Skin("windowskin", ("CloseBut", 64, 64), ("butnext", 64, 64), ("butprevious", 64, 64),
-            ("but_ok", 64, 64), ("butbonus", 64, 64), ("paihang", 160, 48));
-        skin.textField.normal.background = Art.Tex("textfield", 240, 32);
-        skin.toggle.normal.background = Art.Tex("toggle", 120, 40);
-        skin.GetStyle("list"); skin.GetStyle("NumberText"); skin.GetStyle("MidAlignLabel");
-        return skin;
-    }
-
-    /// <summary>Fills the parts every SimpleWindow draws: skin, window style, window picture and dim backdrop.</summary>
-    static T Window<T>(string name, int w, int h) where T : SimpleWindow
-    {
-        T wnd = Prefabs.Object(name).AddComponent<T>();
-        wnd.m_Skin = WindowSkin();
-        wnd.m_GUIWindow = Art.Style("window");
-        wnd.m_WindowPic = Art.Tex(name + "_window", w, h);
-        wnd.m_bakIma = Art.Tex("window_back", 16, 16);
-        return wnd;
-    }
+    /// <summary>The skin of the menu's windows: every style they ask for by name, with a picture where one is measured.</summary>
+    static GUISkin WindowSkin() => Art.Skin("windowskin", ("CloseBut", 64, 64), ("butnext", 64, 64), ("butprevious", 64, 64),
+        ("but_ok", 64, 64), ("butbonus", 64, 64), ("paihang", 160, 48), ("textfield", 240, 32), ("toggle", 120, 40));
 
     /// <summary>A HelpWindow prefab that shows the pages of a data prefab.</summary>
     static GameObject HelpWindow(string name, GameObject data, bool closeButton = true)
     {
-        HelpWindow wnd = Window<HelpWindow>(name, 800, 600);
+        HelpWindow wnd = Prefabs.Window<HelpWindow>(name, WindowSkin(), 800, 600);
         wnd.m_HelpUI = Art.Tex(name + "_title", 300, 80);
         wnd.m_HelpDataPrefab = data;
         wnd.m_ShowCloseButton = closeButton;
-        return Engine.Prefab(wnd.gameObject);
+        return wnd.gameObject;
     }
 
     /// <summary>A HelpData (or subclass) prefab with its page pictures and the row highlight.</summary>
@@ -89,15 +71,11 @@ static class MenuScenes
 
     static GameObject SetupWindow()
     {
-        Setup wnd = Window<Setup>("setup", 800, 600);
+        Setup wnd = Prefabs.Window<Setup>("setup", WindowSkin(), 800, 600);
         wnd.m_Title = Art.Tex("setup_title", 300, 80);
-        return Engine.Prefab(wnd.gameObject);
+        return wnd.gameObject;
     }
 
     /// <summary>The full-version panel: drawn at scale 1 and placing its buttons by the screen size, so its picture fills the screen.</summary>
-    static GameObject FullVersionWindow()
-    {
-        FullVersion wnd = Window<FullVersion>("fullversion", 1024, 768);
-        return Engine.Prefab(wnd.gameObject);
-    }
+    static GameObject FullVersionWindow() => Prefabs.Window<FullVersion>("fullversion", WindowSkin(), 1024, 768).gameObject;
 }
