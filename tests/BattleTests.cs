@@ -1,9 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 using Key = GameData.KeyID;
 
 /// <summary>
@@ -33,43 +33,22 @@ public class BattleTests
     }
 
     /// <summary>Level n, past the ready-go, in MAIN.</summary>
-    static Play Main(int n, params Key[] keys)
+    static Play InMain(int n, params Key[] keys)
     {
         Play p = Level(n, keys);
         p.Do("wait 1.6");
         return p;
     }
 
-    static readonly Regex ObjRx = new Regex(@"^object (\S+) tag=\S+ layer=\d+ at (-?\d+),(-?\d+)$", RegexOptions.Multiline);
-    static readonly Regex TexRx = new Regex(@"^guitexture (.+?) tex=(\S+) \[(-?\d+),(-?\d+),(-?\d+),(-?\d+)\]$", RegexOptions.Multiline);
-    static readonly Regex BtnRx = new Regex(@"^(?:button|toggle) ""([^""]*)"" (?:style=(\S+) |on |off )\[(-?\d+),(-?\d+),(-?\d+),(-?\d+)\]", RegexOptions.Multiline);
+    /// <summary>How many objects with this name are on the screen.</summary>
+    static int Count(string s, string name) => Regex.Matches(s, "^object " + Regex.Escape(name) + " ", RegexOptions.Multiline).Count;
 
-    /// <summary>Screen points of the objects with this name, in creation order.</summary>
-    static List<string> Objs(string s, string name) =>
-        ObjRx.Matches(s).Where(m => m.Groups[1].Value == name).Select(m => m.Groups[2].Value + " " + m.Groups[3].Value).ToList();
-
-    static string Obj(string s, string name, int i = 0) => Objs(s, name)[i];
+    /// <summary>Screen point of the i-th object with this name, in creation order.</summary>
+    static string Obj(string s, string name, int i = 0) => At(s, "object " + name + " ", i);
 
     /// <summary>The texture a GUITexture object shows now ("" when not drawn).</summary>
     static string TexOf(string s, string name) =>
-        TexRx.Matches(s).Where(m => m.Groups[1].Value == name).Select(m => m.Groups[2].Value).FirstOrDefault() ?? "";
-
-    /// <summary>Centre of a drawn GUITexture object.</summary>
-    static string TexAt(string s, string name)
-    {
-        Match m = TexRx.Matches(s).First(x => x.Groups[1].Value == name);
-        return Centre(m.Groups, 3);
-    }
-
-    /// <summary>Centre of an IMGUI button (by style) or toggle (by text).</summary>
-    static string Btn(string s, string styleOrText)
-    {
-        Match m = BtnRx.Matches(s).First(x => x.Groups[2].Value == styleOrText || x.Groups[1].Value == styleOrText);
-        return Centre(m.Groups, 3);
-    }
-
-    static string Centre(GroupCollection g, int i) =>
-        (int.Parse(g[i].Value) + int.Parse(g[i + 2].Value) / 2) + " " + (int.Parse(g[i + 1].Value) + int.Parse(g[i + 3].Value) / 2);
+        Regex.Match(s, "^guitexture " + Regex.Escape(name) + @" tex=(\S+) \[", RegexOptions.Multiline).Groups[1].Value;
 
     /// <summary>The HUD counters along the top: score, wave, life and meat, read from the digit
     /// sprites (num0-9, num10 '-', num11 '/').</summary>
@@ -77,8 +56,9 @@ public class BattleTests
     {
         string[] r = { "", "", "", "" };
         int[] from = { 80, 330, 600, 780 };
-        foreach (var d in TexRx.Matches(s).Where(m => m.Groups[2].Value.StartsWith("num") && int.Parse(m.Groups[4].Value) < 40)
-                     .Select(m => (x: int.Parse(m.Groups[3].Value), c: "0123456789-/"[int.Parse(m.Groups[2].Value.Substring(3))]))
+        foreach (var d in Regex.Matches(s, @"^guitexture .+? tex=num(\d+) \[(-?\d+),(-?\d+),", RegexOptions.Multiline)
+                     .Where(m => int.Parse(m.Groups[3].Value) < 40)
+                     .Select(m => (x: int.Parse(m.Groups[2].Value), c: "0123456789-/"[int.Parse(m.Groups[1].Value)]))
                      .OrderBy(d => d.x))
             r[Array.FindLastIndex(from, f => d.x >= f)] += d.c;
         return r;
@@ -95,7 +75,7 @@ public class BattleTests
     /// <summary>Clicks toolbar button of this unit, then the given screen point.</summary>
     static string Place(Play p, string unit, string at)
     {
-        p.Do("click " + TexAt(p.Screen, "unit_" + unit + "(Clone)"));
+        p.Click("unit_" + unit + "(Clone)");
         return p.Do("click " + at);
     }
 
@@ -127,7 +107,7 @@ public class BattleTests
         string main = p.Do("wait 1.4");
         Assert.Equal(new[] { "0", "1/2", "20", "200" }, Hud(main));
         Assert.Contains("label \"Hiscore 0\"", main);
-        Assert.Contains("label \"1\"", main);
+        Assert.Contains("label \"1\" [486,743,200,25]", main);   // the level number, bottom centre
         Assert.Contains("tex=unit_Melee_normal", main);
         Assert.Contains("tex=btn_pause_normal", main);
     }
@@ -135,18 +115,18 @@ public class BattleTests
     [Fact]
     public void EnemiesWalkTheRoadHitTheHomeAndTheNextWaveWaits()
     {
-        Play p = Main(1);
-        string s = Until(p, x => Objs(x, "enemy_basic1(Clone)").Count > 0, 4);
+        Play p = InMain(1);
+        string s = Until(p, x => Count(x, "enemy_basic1(Clone)") > 0, 4);
         int x0 = int.Parse(Obj(s, "enemy_basic1(Clone)").Split(' ')[0]);
         s = p.Do("wait 1");
         Assert.NotEqual(x0, int.Parse(Obj(s, "enemy_basic1(Clone)").Split(' ')[0]));
 
         s = Until(p, x => Life(x) < 20, 12);
         Assert.True(Score(s) < 0);
-        s = Until(p, x => p.Log.Contains("Sound: tower_shoot") && Objs(x, "tower_ball(Clone)").Count > 0, 3, 0.02f);
+        s = Until(p, x => p.Log.Contains("Sound: tower_shoot") && Count(x, "tower_ball(Clone)") > 0, 3, 0.02f);
         // The wave timer (4 s) has long run out, but wave 2 waits for wave 1 to be cleared.
         Assert.Equal("1/2", Hud(s)[1]);
-        s = Until(p, x => Objs(x, "enemy_basic1(Clone)").Count == 0, 15);
+        s = Until(p, x => Count(x, "enemy_basic1(Clone)") == 0, 15);
         Assert.Equal("1/2", Hud(p.Do("wait 3"))[1]);
         Assert.Equal("2/2", Hud(p.Do("wait 1.5"))[1]);
     }
@@ -154,10 +134,10 @@ public class BattleTests
     [Fact]
     public void EnemiesWalkAroundABlockedTileAndWaitWhenNoWayIsOpen()
     {
-        Play p = Main(1);
+        Play p = InMain(1);
         // A rock on the road, as a level's blocked GridNode would be.
         GWUtility.Instance.m_map.SetBlock(3.5f, Road + 0.5f, 1, 0, 0);
-        Until(p, x => Objs(x, "enemy_basic1(Clone)").Count > 0, 4);
+        Until(p, x => Count(x, "enemy_basic1(Clone)") > 0, 4);
         Transform enemy = GameObject.Find("enemy_basic1(Clone)").transform;
         bool passed = false;
         for (int i = 0; i < 200 && !passed; ++i)
@@ -180,50 +160,50 @@ public class BattleTests
     [Fact]
     public void PlacingAGuardPaysItsMeatAndStartsTheCooldown()
     {
-        Play p = Main(1);
+        Play p = InMain(1);
         string s = Place(p, "Melee", GuardTile(p.Screen, 6));
-        Assert.Single(Objs(s, "melee(Clone)"));
+        Assert.Equal(1, Count(s, "melee(Clone)"));
         Assert.Equal(150, Meat(s));
         Assert.Equal("unit_Melee_disable", TexOf(s, "unit_Melee(Clone)"));
 
         // A taken tile places nothing and costs nothing.
         s = Place(p, "LongRange", GuardTile(s, 6));
-        Assert.Empty(Objs(s, "archer(Clone)"));
+        Assert.Equal(0, Count(s, "archer(Clone)"));
         Assert.Equal(150, Meat(s));
         s = Place(p, "LongRange", GuardTile(s, 7));
-        Assert.Single(Objs(s, "archer(Clone)"));
+        Assert.Equal(1, Count(s, "archer(Clone)"));
         Assert.Equal(90, Meat(s));
 
         s = p.Do("wait 5");
         Assert.Equal("unit_Melee_normal", TexOf(s, "unit_Melee(Clone)"));
         s = Place(p, "Melee", GuardTile(s, 8));
-        Assert.Equal(2, Objs(s, "melee(Clone)").Count);
+        Assert.Equal(2, Count(s, "melee(Clone)"));
         Assert.Equal(40, Meat(s));
         // Too little meat: the button is disabled and the click places nothing.
         Assert.Equal("unit_Melee_disable", TexOf(p.Do("wait 0.1"), "unit_Melee(Clone)"));
         s = Place(p, "Melee", GuardTile(s, 9));
-        Assert.Equal(2, Objs(s, "melee(Clone)").Count);
+        Assert.Equal(2, Count(s, "melee(Clone)"));
         Assert.Equal(40, Meat(s));
     }
 
     [Fact]
     public void APetIsPlacedOnlyNextToABeastMaster()
     {
-        Play p = Main(1, Key.BeastMaster, Key.Wolf);
+        Play p = InMain(1, Key.BeastMaster, Key.Wolf);
         string s = Place(p, "BeastMaster", GuardTile(p.Screen, 3));
-        Assert.Single(Objs(s, "beastmaster(Clone)"));
+        Assert.Equal(1, Count(s, "beastmaster(Clone)"));
         s = Place(p, "Wolf", GuardTile(s, 9));
-        Assert.Empty(Objs(s, "wolf(Clone)"));
+        Assert.Equal(0, Count(s, "wolf(Clone)"));
         Assert.Equal(120, Meat(s));
         s = Place(p, "Wolf", GuardTile(s, 5));
-        Assert.Single(Objs(s, "wolf(Clone)"));
+        Assert.Equal(1, Count(s, "wolf(Clone)"));
         Assert.Equal(90, Meat(s));
     }
 
     [Fact]
     public void ItemsArePaidWithMeatAndActOnTheirTiles()
     {
-        Play p = Main(1, Key.Stone, Key.Bomb, Key.Box, Key.Trap_Land, Key.Trap_Poision, Key.TimeStop);
+        Play p = InMain(1, Key.Stone, Key.Bomb, Key.Box, Key.Trap_Land, Key.Trap_Poision, Key.TimeStop);
         PlayerController.Inst.SetMeat(500);
 
         // The box turns the water tile into land.
@@ -235,7 +215,7 @@ public class BattleTests
         // The time stop freezes the first enemy that walks into it.
         s = Place(p, "TimeStop", RoadTile(s, 4));
         Assert.Equal(380, Meat(s));
-        s = Until(p, x => Objs(x, "timestop(Clone)").Count == 0, 8, 0.02f);
+        s = Until(p, x => Count(x, "timestop(Clone)") == 0, 8, 0.02f);
         string at = Obj(s, "enemy_basic1(Clone)");
         s = p.Do("wait 1");
         Assert.Equal(at, Obj(s, "enemy_basic1(Clone)"));
@@ -245,19 +225,19 @@ public class BattleTests
         s = Place(p, "Bomb", at);
         Assert.Equal(320, Meat(s));
         s = Until(p, x => x.Contains("textmesh hint(Clone) \"+12\""), 3, 0.1f);
-        Assert.Empty(Objs(s, "enemy_basic1(Clone)"));
+        Assert.Equal(0, Count(s, "enemy_basic1(Clone)"));
         Assert.Equal(344, Meat(s));
 
         // Cage, stone and poison each cost their price. Poison dropped before the next carrier
         // poisons it (20% of its life each 1.5 s); the cage it walks into hurts it by 3 and is used up.
         foreach (var (item, tile, cost) in new[] { ("Trap_Land", 13, 40), ("Stone", 2, 20), ("Trap_Poision", 4, 80) })
         {
-            if (item == "Trap_Poision") s = Until(p, x => Objs(x, "enemy_basic2(Clone)").Count > 0, 10, 0.1f);
+            if (item == "Trap_Poision") s = Until(p, x => Count(x, "enemy_basic2(Clone)") > 0, 10, 0.1f);
             int meat = Meat(s);
             s = Place(p, item, RoadTile(s, tile));
             Assert.Equal(meat - cost, Meat(s));
         }
-        s = Until(p, x => Objs(x, "cage(Clone)").Count == 0, 10, 0.1f);
+        s = Until(p, x => Count(x, "cage(Clone)") == 0, 10, 0.1f);
         ActionBase carrier = GameObject.Find("enemy_basic2(Clone)").GetComponent<ActionBase>();
         Assert.True(carrier.m_Poision.m_isPoision);
         Assert.Equal(7 - 1.4f - 3, carrier.m_Life, 3);
@@ -266,13 +246,13 @@ public class BattleTests
     [Fact]
     public void ASelectedGuardCanBeUpgradedAndSold()
     {
-        Play p = Main(1, Key.BattleLv2);
+        Play p = InMain(1, Key.BattleLv2);
         string s = Place(p, "Melee", GuardTile(p.Screen, 6));
         s = p.Do("click " + Obj(s, "melee(Clone)"), "wait 0.3");
         Assert.Equal("btn_sale_normal", TexOf(s, "btn_sale(Clone)"));
         Assert.Equal("btn_upgrade_normal", TexOf(s, "btn_upgrade(Clone)"));
 
-        s = p.Do("click " + TexAt(s, "btn_upgrade(Clone)"));
+        s = p.Click("btn_upgrade(Clone)");
         Assert.Equal(120, Meat(s));
         GuardMelee g = GameObject.Find("melee(Clone)").GetComponent<GuardMelee>();
         Assert.Equal(2, g.m_Lv);
@@ -283,16 +263,16 @@ public class BattleTests
         Assert.Equal("btn_upgrade_disable", TexOf(s, "btn_upgrade(Clone)"));
 
         // Sold in wave 1 of 2, it gives back half of (50 + 30).
-        s = Until(p, x => Objs(x, "enemy_basic1(Clone)").Count > 0, 4);
-        s = p.Do("click " + TexAt(s, "btn_sale(Clone)"), "wait 0.1");
-        Assert.Empty(Objs(s, "melee(Clone)"));
+        s = Until(p, x => Count(x, "enemy_basic1(Clone)") > 0, 4);
+        s = p.Click("btn_sale(Clone)", "wait 0.1");
+        Assert.Equal(0, Count(s, "melee(Clone)"));
         Assert.Equal(160, Meat(s));
     }
 
     [Fact]
     public void KillsPayMeatAndScoreAndADroppedItemIsCollectedByAClick()
     {
-        Play p = Main(1);
+        Play p = InMain(1);
         string s = Place(p, "Melee", GuardTile(p.Screen, 6));
         s = p.Do("wait 5.1");
         s = Place(p, "Melee", GuardTile(s, 7));
@@ -302,108 +282,99 @@ public class BattleTests
         Assert.Equal(score + 10, Score(s));
 
         // The meat carrier of wave 2 drops its meat where it dies.
-        s = Until(p, x => Objs(x, "meat_item(Clone)").Count > 0, 25, 0.1f);
+        s = Until(p, x => Count(x, "meat_item(Clone)") > 0, 25, 0.1f);
         meat = Meat(s);
         s = p.Do("click " + Obj(s, "meat_item(Clone)"));
-        Assert.Empty(Objs(s, "meat_item(Clone)"));
+        Assert.Equal(0, Count(s, "meat_item(Clone)"));
         Assert.Equal(meat + 20, Meat(s));
         Assert.Contains("textmesh hint(Clone) \"+20\"", s);
-    }
-
-    [Fact]
-    public void TheFreeMeatButtonAddsTwenty()
-    {
-        Play p = Main(ForcePlayLevel);
-        string s = PlayForcedUntil(p, "MEAT");
-        int meat = Meat(s);
-        s = p.Do("click " + TexAt(s, "unit_MEAT(Clone)"));
-        Assert.Equal(meat + 20, Meat(s));
-        Assert.Equal("unit_MEAT_disable", TexOf(s, "unit_MEAT(Clone)"));
     }
 
     static readonly string[] Forced = { "Melee", "LongRange", "BeastMaster", "MEAT" };
 
     static string[] ActiveSlots(string s) => Forced.Where(u => TexOf(s, "unit_" + u + "(Clone)") is string t && t != "" && !t.EndsWith("_disable")).ToArray();
 
-    /// <summary>Lets the small game pick slots, placing each unit it grants, until it grants this one.</summary>
-    static string PlayForcedUntil(Play p, string unit)
+    [Fact]
+    public void TheForcedPlayLevelGrantsOneFreeSlotAtATimeAndTheMeatButtonAddsTwenty()
     {
+        Play p = InMain(ForcePlayLevel);
+        Assert.Empty(ActiveSlots(p.Screen));
+        // With the fixed seed the small game grants the meat, a swordsman, an archer and the meat again.
+        // A guard is placed free; the meat button adds twenty.
+        string s = p.Screen;
         int tile = 0;
-        for (int round = 0; round < 12; ++round)
+        foreach (string unit in new[] { "MEAT", "Melee", "LongRange", "MEAT" })
         {
-            string s = Until(p, x => ActiveSlots(x).Length > 0, 15, 0.1f);
-            Assert.Single(ActiveSlots(s));
-            string got = ActiveSlots(s)[0];
-            if (got == unit) return s;
-            s = Place(p, got, GuardTile(s, tile++));
+            s = Until(p, x => ActiveSlots(x).Length > 0, 15, 0.1f);
+            Assert.Equal(new[] { unit }, ActiveSlots(s));
+            int meat = Meat(s);
+            s = unit == "MEAT" ? p.Click("unit_MEAT(Clone)") : Place(p, unit, GuardTile(s, tile++));
+            Assert.Equal(unit == "MEAT" ? meat + 20 : meat, Meat(s));
+            Assert.Equal("unit_" + unit + "_disable", TexOf(s, "unit_" + unit + "(Clone)"));
             Assert.Empty(ActiveSlots(s));
         }
-        throw new Exception("the small game never granted " + unit);
+        Assert.Equal(1, Count(s, "melee(Clone)"));
+        Assert.Equal(1, Count(s, "archer(Clone)"));
     }
 
-    [Fact]
-    public void TheForcedPlayLevelGrantsOneFreeSlotAtATime()
+    /// <summary>Replay reloads level n; the window's other buttons go to the world map and the menu.
+    /// The window is up for the first button; for each other one the level is loaded again (unless
+    /// replay has just done so) and open brings the window up.</summary>
+    static void LeaveByEachButton(Play p, int n, Action open)
     {
-        Play p = Main(ForcePlayLevel);
-        string s = p.Screen;
-        Assert.Empty(ActiveSlots(s));
-        s = Until(p, x => ActiveSlots(x).Length > 0, 15, 0.1f);
-        Assert.Single(ActiveSlots(s));
-        string unit = ActiveSlots(s)[0];
-        int meat = Meat(s);
-        if (unit == "MEAT") s = p.Do("click " + TexAt(s, "unit_MEAT(Clone)"));
-        else s = Place(p, unit, GuardTile(s, 6));
-        Assert.Empty(ActiveSlots(s));
-        Assert.Equal(unit == "MEAT" ? meat + 20 : meat, Meat(s));
+        foreach (var (button, scene) in new[] { ("replay", "SP_" + n), ("ButHelp", "WorldMap"), ("return", "MainMenu") })
+        {
+            if (button != "replay")
+            {
+                if (!p.Screen.StartsWith("scene SP_" + n + " ")) Application.LoadLevel("SP_" + n);
+                p.Do("wait 1.7");
+                open();
+            }
+            int log = p.Log.Length;
+            Assert.StartsWith("scene " + scene, p.Click("style=" + button, "wait 1"));
+            Assert.Contains("Loaded scene " + scene, p.Log.Substring(log));
+        }
     }
 
     [Fact]
     public void PauseSpeedAndCameraButtonsWork()
     {
-        Play p = Main(1);
-        string s = p.Do("click " + TexAt(p.Screen, "btn_pause(Clone)"), "wait 0.5");
+        Play p = InMain(1);
+        string s = p.Click("btn_pause(Clone)", "wait 0.5");
         Assert.True(GameManager.IsState(GameManager.PAUSE.Instance));
         Assert.Contains("texture pause_window", s);
-        s = p.Do("click " + Btn(s, "Sound"), "click " + Btn(s, "Music"));
+        p.Click("toggle \"Sound\"");
+        s = p.Click("toggle \"Music\"");
         Assert.False(GameData.EnableSound);
         Assert.False(GameData.EnableMusic);
         Assert.Contains("toggle \"Sound\" off", s);
-        s = p.Do("click " + Btn(s, "CloseBut"), "wait 0.1");
+        s = p.Click("style=CloseBut", "wait 0.1");
         Assert.True(GameManager.IsState(GameManager.MAIN.Instance));
         Assert.DoesNotContain("pause_window", s);
 
-        s = p.Do("click " + TexAt(s, "btn_speed(Clone)"));
+        s = p.Click("btn_speed(Clone)");
         Assert.Equal(2f, Time.timeScale);
         Assert.Contains("tex=icon_x2", s);
-        s = p.Do("click " + TexAt(s, "btn_speed(Clone)"));
+        s = p.Click("btn_speed(Clone)");
         Assert.Equal(1f, Time.timeScale);
         Assert.DoesNotContain("tex=icon_x2", s);
 
         string ground = Obj(s, "Ground");
-        s = p.Do("click " + TexAt(s, "btn_camera(Clone)"), "wait 0.5");
+        s = p.Click("btn_camera(Clone)", "wait 0.5");
         Assert.Equal(45f, Camera.main.fieldOfView);
         Assert.NotEqual(ground, Obj(s, "Ground"));
         ground = Obj(s, "Ground");
         s = p.Do("drag 400 300 300 250");
         Assert.NotEqual(ground, Obj(s, "Ground"));
 
-        // Replay reloads the level; the other buttons go to the world map and the menu.
-        foreach (var (button, scene) in new[] { ("replay", "SP_1"), ("ButHelp", "WorldMap"), ("return", "MainMenu") })
-        {
-            if (!s.StartsWith("scene SP_1")) Application.LoadLevel("SP_1");
-            s = p.Do("wait 1.7");
-            s = p.Do("click " + TexAt(s, "btn_pause(Clone)"), "wait 0.5");
-            int log = p.Log.Length;
-            s = p.Do("click " + Btn(s, button), "wait 1");
-            Assert.StartsWith("scene " + scene, s);
-            Assert.Contains("Loaded scene " + scene, p.Log.Substring(log));
-        }
+        p.Click("btn_pause(Clone)", "wait 0.5");
+        LeaveByEachButton(p, 1, () => p.Click("btn_pause(Clone)", "wait 0.5"));
     }
 
     [Fact]
     public void AtLifeZeroTheGameOverWindowPaysAndSavesShells()
     {
-        Play p = Main(32);
+        Play p = InMain(32);
         int gold = GameData.Gold;
         string s = Until(p, x => x.Contains("tex=gameover_text"), 60, 0.5f);
         Assert.True(GameManager.IsState(GameManager.GAMEOVER.Instance));
@@ -415,28 +386,14 @@ public class BattleTests
         s = p.Do("wait 3");
         Assert.Equal(GameData.Gold, LabelAfter(s, "Shell"));
 
-        // Replay reloads the level; the other buttons go to the world map and the menu (each
-        // after another loss, brought on at once).
-        foreach (var (button, scene) in new[] { ("replay", "SP_32"), ("ButHelp", "WorldMap"), ("return", "MainMenu") })
-        {
-            if (button != "replay")
-            {
-                if (!s.StartsWith("scene SP_32")) Application.LoadLevel("SP_32");
-                p.Do("wait 1.7");
-                PlayerController.Inst.SetDamage(20);
-                s = p.Do("wait 6.5");
-            }
-            int log = p.Log.Length;
-            s = p.Do("click " + Btn(s, button), "wait 1");
-            Assert.StartsWith("scene " + scene, s);
-            Assert.Contains("Loaded scene " + scene, p.Log.Substring(log));
-        }
+        // Each button after another loss, brought on at once.
+        LeaveByEachButton(p, 32, () => { PlayerController.Inst.SetDamage(20); p.Do("wait 6.5"); });
     }
 
     [Fact]
     public void WinningTurnsMeatIntoScoreShowsTheBonusAndTheFinishWindowAndSaves()
     {
-        Play p = Main(1);
+        Play p = InMain(1);
         string s = Place(p, "Melee", GuardTile(p.Screen, 6));
         s = p.Do("wait 5.1");
         s = Place(p, "Melee", GuardTile(s, 7));
@@ -445,10 +402,10 @@ public class BattleTests
         Assert.True(meat > 0);
         s = Until(p, x => x.Contains("tex=btn_treasure"), 10, 0.1f);
         s = p.Do("wait 0.5");
-        s = p.Do("click " + TexAt(s, "btn_treasure(Clone)"), "wait 0.2");
+        s = p.Click("btn_treasure(Clone)", "wait 0.2");
         Assert.Contains("texture bonus_window", s);
         s = p.Do("wait 1");
-        s = p.Do("click " + Btn(s, "butbonus"), "wait 3.5");
+        s = p.Click("style=butbonus", "wait 3.5");
         Assert.Contains("texture levelfinish_window", s);
         Assert.Contains("label \"Tamer\"", s);
         Assert.Contains("texture star ", s);
@@ -465,7 +422,7 @@ public class BattleTests
         Assert.Contains("ExternalCall: kongregate.stats.submit(Level1 Score," + final + ")", p.Log);
         Assert.Equal(GameData.Gold, LabelAfter(p.Do("wait 5"), "Shell"));
 
-        s = p.Do("click " + Btn(s, "butnext"), "wait 1");
+        s = p.Click("style=butnext", "wait 1");
         Assert.Equal(2, GameManager.LevelNum);
         Assert.StartsWith("scene WorldMap", s);
     }
@@ -475,7 +432,7 @@ public class BattleTests
     [Fact]
     public void TheShellCounterShowsWhatIsPaidForAnExactMultipleOfFifty()
     {
-        Play p = Main(1);
+        Play p = InMain(1);
         int gold = GameData.Gold;
         // Losing the 20 life costs 100 points, leaving 100.
         PlayerController.Inst.UpdateScore(200);
@@ -488,7 +445,7 @@ public class BattleTests
     [Fact]
     public void CountersFollowTheirValues()
     {
-        Play p = Main(1);
+        Play p = InMain(1);
         PlayerController.Inst.UpdateScore(-5);
         Assert.Equal(-5, Score(p.Do("wait 0.02")));
         // Back to the number it had before: the label follows.
@@ -507,11 +464,11 @@ public class BattleTests
     public void ABatsSpitHurtsAFlyerTheBeastMasterCannotReach()
     {
         // Its shot leaves its own body (a shot touching any guard is used up).
-        Play p = Main(4, Key.BeastMaster, Key.Fly);
+        Play p = InMain(4, Key.BeastMaster, Key.Fly);
         string s = Place(p, "BeastMaster", GuardTile(p.Screen, 3));
         s = Place(p, "Fly", GuardTile(s, 5));
-        Assert.Single(Objs(s, "bat(Clone)"));
-        Until(p, x => Objs(x, "enemy_fly1(Clone)").Count > 0, 40, 0.5f);
+        Assert.Equal(1, Count(s, "bat(Clone)"));
+        Until(p, x => Count(x, "enemy_fly1(Clone)") > 0, 40, 0.5f);
         ActionBase fly = GameObject.Find("enemy_fly1(Clone)").GetComponent<ActionBase>();
         Until(p, x => fly.m_Life < fly.m_MaxLife, 5, 0.1f);
         Assert.True(fly.transform.position.x < 5);
@@ -520,7 +477,7 @@ public class BattleTests
     [Fact]
     public void AKillInTheNightLevelPaysHalf()
     {
-        Play p = Main(NightLevel);
+        Play p = InMain(NightLevel);
         string s = Place(p, "Melee", GuardTile(p.Screen, 6));
         s = p.Do("wait 5.1");
         s = Place(p, "Melee", GuardTile(s, 7));

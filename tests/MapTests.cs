@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The world map, its edit screen, the shop, the camps and the achievements, played through the host.</summary>
 public class MapTests
@@ -21,30 +22,19 @@ public class MapTests
 
     static (string, int) Key(GameData.KeyID k) => ("key" + (int)k, 1);
 
-    /// <summary>"X Y": the centre of the first screen line naming what (and passing where).</summary>
-    static string At(string screen, string what, Func<float, bool> where = null)
+    /// <summary>Clicks the first drawn thing naming what (and passing where, by its x), then waits.</summary>
+    static string Click(Play p, string what, string wait = "wait 0.5", Func<int, bool> where = null)
     {
-        foreach (string line in screen.Split('\n').Where(l => l.Contains(what)))
-        {
-            Match m = Regex.Match(line, @"\[(-?\d+),(-?\d+),(\d+),(\d+)\]");
-            float x = m.Success ? N(m, 1) + N(m, 3) / 2 : 0, y = m.Success ? N(m, 2) + N(m, 4) / 2 : 0;
-            if (!m.Success && (m = Regex.Match(line, @" at (-?\d+),(-?\d+)$")).Success) { x = N(m, 1); y = N(m, 2); }
-            if (m.Success && (where == null || where(x))) return x + " " + y;
-        }
-        throw new Exception(what + " is not on the screen:\n" + screen);
+        string s = p.Screen, xy = Enumerable.Range(0, 99).Select(n => At(s, what, n)).First(c => where == null || where(int.Parse(c.Split(' ')[0])));
+        return p.Do("click " + xy, wait);
     }
-
-    static float N(Match m, int i) => float.Parse(m.Groups[i].Value);
-
-    static string Click(Play p, string what, string wait = "wait 0.5", Func<float, bool> where = null) =>
-        p.Do("click " + At(p.Screen, what, where), wait);
 
     static GUILevelMark3D Mark(int id) => WorldMap.Inst.m_LevelMarkList.Cast<GUILevelMark3D>().First(m => m.m_ID == id);
 
     static int[] Equipped() => GameData.ActivGuardItems.Take(GameData.ActivGuardItemCount).Select(i => (int)i).ToArray();
 
-    static bool Toolbar(float x) => x > 900;
-    static bool Library(float x) => x < 800;
+    static bool Toolbar(int x) => x > 900;
+    static bool Library(int x) => x < 800;
 
     [Fact]
     public void MapShowsTotalScoreAndGold_DragPansTheCamera()
@@ -54,9 +44,9 @@ public class MapTests
         Assert.Contains("texture icon_score", s);
         Assert.Contains("label \"350\"", s);   // levels below the unlock level
         Assert.Contains("label \"75\"", s);
-        float x0 = float.Parse(At(s, "Level Mark 1 ").Split(' ')[0]);
+        int x0 = int.Parse(At(s, "Level Mark 1 ").Split(' ')[0]);
         p.Do("drag 500 480 540 480", "wait 0.1");
-        Assert.True(float.Parse(At(p.Screen, "Level Mark 1 ").Split(' ')[0]) > x0 + 100);
+        Assert.True(int.Parse(At(p.Screen, "Level Mark 1 ").Split(' ')[0]) > x0 + 100);
         Assert.DoesNotContain("btn_cancel", p.Screen);
     }
 
@@ -179,7 +169,7 @@ public class MapTests
         {
             Assert.Contains("tex=btn_" + b + "_disable", Click(p, "tex=btn_" + b + "_", "wait 1"));
             Assert.StartsWith("scene WorldMap", p.Screen);
-            Assert.DoesNotContain("window 200", p.Screen);
+            Assert.DoesNotContain("style=window ", p.Screen);   // no window opened
         }
     }
 
@@ -190,9 +180,9 @@ public class MapTests
         Click(p, "tex=btn_soldiercamp_", "wait 1.5");
         Assert.StartsWith("scene SoldierCamp", p.Screen);
         Click(p, "object Giant ");           // key level 24: locked
-        Assert.DoesNotContain("window 201", p.Screen);
+        Assert.DoesNotContain("texture actorinfo_window", p.Screen);
         string s = Click(p, "object Melee ");
-        Assert.Contains("window 201", s);
+        Assert.Contains("texture actorinfo_window", s);
         Assert.Contains("Swordsman", s);
         s = Click(p, "style=butbonus");
         Assert.DoesNotContain("Swordsman", s);
@@ -201,7 +191,7 @@ public class MapTests
 
         Click(p, "tex=btn_monstercamp_", "wait 1.5");
         Assert.StartsWith("scene MonsterCamp", p.Screen);
-        Assert.Contains("window 201", Click(p, "object Monster1_1 "));
+        Assert.Contains("texture actorinfo_window", Click(p, "object Monster1_1 "));
         Click(p, "style=butbonus");
         Click(p, "tex=btn_exit_", "wait 1.5");
         Assert.StartsWith("scene WorldMap", p.Screen);

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The main menu's windows: help, about, setup, accounts and the full-version panel.</summary>
 public class MenuTests
@@ -14,17 +15,7 @@ public class MenuTests
         return p;
     }
 
-    /// <summary>Clicks the middle of the n-th drawn thing whose screen line holds the text, then waits.</summary>
-    static string Tap(Play p, string text, int n = 0)
-    {
-        string line = p.Screen.Split('\n').Where(l => l.Contains(text)).ElementAt(n);
-        Match m = Regex.Match(line, @"\[(-?\d+),(-?\d+),(\d+),(\d+)\]");
-        int x = int.Parse(m.Groups[1].Value) + int.Parse(m.Groups[3].Value) / 2;
-        int y = int.Parse(m.Groups[2].Value) + int.Parse(m.Groups[4].Value) / 2;
-        return p.Do($"click {x} {y}", "wait 1");
-    }
-
-    static string Line(string screen, string text) => screen.Split('\n').First(l => l.Contains(text));
+    static string Tap(Play p, string text) => p.Click(text, "wait 1");
 
     static void NoWindow(string screen) => Assert.DoesNotContain("window ", screen);
 

@@ -14,8 +14,8 @@ public class StartTests
 
         string menu = p.Do("wait 4");
         Assert.StartsWith("scene MainMenu", menu);
-        Assert.Contains("title", menu);
-        Assert.Contains("menu_background", menu);
+        Assert.Contains("guitexture sprite tex=title [", menu);
+        Assert.Contains("guitexture sprite tex=menu_background [", menu);
         foreach (string b in new[] { "btn_play", "btn_help", "btn_about", "btn_setup" })
             Assert.Contains(b, menu);
         Assert.Contains("style=Login", menu);
