@@ -20,14 +20,16 @@ static class BattleScene
     /// <summary>Keys a first win unlocks, by level (the bonus window describes the same ones).</summary>
     static readonly Key[][] Bonus = {
         new[] { Key.BeastMaster }, new[] { Key.Wolf }, new[] { Key.BattleLv2 }, new[] { Key.Stone },
-        new[] { Key.BattleLv3 }, new[] { Key.Bomb }, new[] { Key.Achievment }, new[] { Key.Shop },
+        new[] { Key.BattleLv3 }, new[] { Key.Bomb, Key.EditableSoldier }, new[] { Key.Achievment },
+        new[] { Key.Shop, Key.MeleeWeaponV2, Key.ArrowWeaponV2, Key.BeastMasterWeaponV2, Key.SpearWeaponV2 },
         new[] { Key.Spear }, new[] { Key.Box }, new[] { Key.Frog }, new[] { Key.SoldierCamp },
         new[] { Key.ItemBox1, Key.ItemBox2, Key.ItemBox3 }, new[] { Key.MonsterCamp },
         new[] { Key.WolfSkill, Key.WaterSkill, Key.FlySkill }, new[] { Key.Wizard },
         new[] { Key.Fly }, new[] { Key.ArcadeMode1 }, new[] { Key.Trap_Land }, new[] { Key.WizardWeaponV2 },
         new[] { Key.Trap_Poision }, new[] { Key.ArcadeMode2 },
         new[] { Key.MeleeWeaponV3, Key.ArrowWeaponV3, Key.BeastMasterWeaponV3, Key.SpearWeaponV3 },
-        new[] { Key.Giant }, new[] { Key.TimeStop }, new[] { Key.ArcadeMode3 }, new[] { Key.ArcadeMode4 },
+        new[] { Key.Giant, Key.GaintWeaponV2, Key.GaintWeaponV3 }, new[] { Key.TimeStop },
+        new[] { Key.ArcadeMode3 }, new[] { Key.ArcadeMode4 },
         new[] { Key.ArcadeMode5 }, new[] { Key.GoldLv1 }, new[] { Key.GoldLv2 }, new[] { Key.GoldLv3 },
         new[] { Key.Gallery } };
 
