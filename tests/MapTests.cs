@@ -203,10 +203,11 @@ public class MapTests
         Play p = Map(Key(GameData.KeyID.Achievment), ("cup0", 16), ("cup5", 5000));
         string s = Click(p, "tex=btn_achievements_", "wait 1");
         Assert.Contains("Super Defender: Completed all levels", s);
-        Assert.Contains("Queen of Ice World", s);
-        Assert.Equal(15, Regex.Matches(s, "label \"\\d+%\"").Count);
         Assert.Contains("label \"50%\"", s);
         Assert.Contains("label \"100%\"", s);   // capped
+        Assert.DoesNotContain("Queen of Ice World", s);
+        s = p.Do("wheel " + At(s, "Super Defender") + " 9");
+        Assert.Contains("Queen of Ice World", s);   // the wheel brings the last rows into view
         s = Click(p, "style=CloseBut");
         Assert.DoesNotContain("Super Defender", s);
         Assert.Contains("tex=btn_cancel_", Click(p, "Level Mark 1 "));   // the map answers again

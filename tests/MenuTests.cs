@@ -138,6 +138,10 @@ public class MenuTests
         Assert.Equal(15, GameData.UserCount);
         Tap(p, "button \"user1\"");
         Assert.Equal("user1", GameData.UserName);
+        Assert.DoesNotContain("user12", s);
+        p.Do("wheel " + At(s, "button \"user1\"") + " 9");
+        Tap(p, "button \"user12\"");
+        Assert.Equal("user12", GameData.UserName);
     }
 
     [Fact]

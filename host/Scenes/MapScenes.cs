@@ -77,8 +77,7 @@ static class MapScenes
 
         GameObject data = Prefabs.Object("AchiveData");
         data.AddComponent<AchiveData>();
-        // Tall enough for the whole list to show without scrolling (the stand-in draws no scroll bar).
-        HelpWindow achievements = Prefabs.Window<HelpWindow>("achievements", WindowSkin("achievements"), 700, 830);
+        HelpWindow achievements = Prefabs.Window<HelpWindow>("achievements", WindowSkin("achievements"), 700, 560);
         achievements.m_HelpUI = Art.Tex("achievements_title", 300, 60);
         achievements.m_HelpDataPrefab = Engine.Prefab(data);
         achievements.m_ShowCloseButton = false;

@@ -345,6 +345,8 @@ namespace UnityEngine
         public static void MouseMove(float x, float y) => Input.Queue(0, x, y, false);
         public static void MouseButton(bool down) => Input.Queue(1, 0, 0, down);
         public static void Type(string text) => Input.typedPending += text ?? "";
+        /// Turns the mouse wheel n steps (positive: down) in the next frame.
+        public static void MouseWheel(float n) => Input.wheelPending += n;
 
         /// OnApplicationQuit on every live behaviour, then "Quit".
         public static void Quit()
@@ -461,6 +463,7 @@ namespace UnityEngine
         static float mx, my, lastX, lastY, axisX, axisY;
         static bool held, downEdge, upEdge;
         internal static string typedPending = "", typedThisFrame = "";
+        internal static float wheelPending, wheelThisFrame;
         internal const float Sensitivity = 0.1f;
 
         internal static void Queue(int kind, float x, float y, bool down)
@@ -486,6 +489,8 @@ namespace UnityEngine
             lastX = mx; lastY = my;
             typedThisFrame = typedPending;
             typedPending = "";
+            wheelThisFrame = wheelPending;
+            wheelPending = 0;
         }
 
         internal static void Reset()
@@ -494,6 +499,7 @@ namespace UnityEngine
             mx = my = lastX = lastY = axisX = axisY = 0;
             held = downEdge = upEdge = false;
             typedPending = typedThisFrame = "";
+            wheelPending = wheelThisFrame = 0;
             multiTouchEnabled = true;
         }
 

@@ -81,6 +81,7 @@ namespace UnityEngine
         static List<Rec> top = new List<Rec>(), lastTop = new List<Rec>();
         static Dictionary<int, Win> wins = new Dictionary<int, Win>(), lastWins = new Dictionary<int, Win>();
         static (long, int, int)? hot, focus;
+        const float WheelStep = 60;
 
         // current pass
         static bool inPass;
@@ -93,6 +94,7 @@ namespace UnityEngine
         static Rect clip;
         static Stack<(Vector2, Rect)> scrolls = new Stack<(Vector2, Rect)>();
         static string typed = "";
+        static float wheel;
 
         static Rect ScreenRect => new Rect(0, 0, Screen.width, Screen.height);
 
@@ -101,6 +103,7 @@ namespace UnityEngine
             evt = Input.DownEdge ? 1 : Input.UpEdge ? 2 : 0;
             mouse = Input.GuiMouse;
             typed = Input.typedThisFrame;
+            wheel = Input.wheelThisFrame;
             if (evt == 1) hot = null;
             target = NoWindow;
             foreach (var id in order)
@@ -247,9 +250,11 @@ namespace UnityEngine
         public static void BringWindowToFront(int windowID) { order.Remove(windowID); order.Insert(0, windowID); }
         public static void BringWindowToBack(int windowID) { order.Remove(windowID); order.Add(windowID); }
 
-        /// Content is offset by -scrollPosition (and -viewRect's corner) and clipped to position.
+        /// Content is offset by -scrollPosition (and -viewRect's corner) and clipped to position; the
+        /// frame's wheel turn over it scrolls it by WheelStep pixels a step.
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
         {
+            if (inPass && wheel != 0 && Receives(Abs(position))) { scrollPosition.y += wheel * WheelStep; wheel = 0; }
             scrollPosition.x = Mathf.Clamp(scrollPosition.x, 0, Math.Max(0, viewRect.width - position.width));
             scrollPosition.y = Mathf.Clamp(scrollPosition.y, 0, Math.Max(0, viewRect.height - position.height));
             if (!inPass) return scrollPosition;
