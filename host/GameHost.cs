@@ -39,6 +39,7 @@ public class GameHost
             case "wait": Wait(n[0]); break;
             case "click": Click(n[0], n[1]); break;
             case "drag": Drag(n[0], n[1], n[2], n[3]); break;
+            case "move": Engine.MouseMove(n[0], n[1]); Engine.Frame(); break;
             case "wheel": Engine.MouseMove(n[0], n[1]); Engine.MouseWheel(n[2]); Engine.Frame(); break;
             case "type": Engine.Type(arg); Engine.Frame(); break;
             case "screen": Print(Engine.Dump()); break;

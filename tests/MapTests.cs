@@ -54,9 +54,7 @@ public class MapTests
     public void UnlockedMarksHighlightAndOpenTheEditScreen_CancelAndStart()
     {
         Play p = Map(("unlockLevel", 2));
-        string[] xy = At(p.Screen, "Level Mark 2 ").Split(' ');
-        Engine.MouseMove(float.Parse(xy[0]), float.Parse(xy[1]));   // the player points at the mark
-        p.Do("wait 0.1");
+        p.Do("move " + At(p.Screen, "Level Mark 2 "));   // the player points at the mark
         Assert.Equal(GUILevelMark3D.StateID.Highlight, Mark(2).GetState());
 
         Click(p, "Level Mark 4 ");          // beyond the unlock level

@@ -380,7 +380,8 @@ namespace UnityEngine
         internal static string R(Rect r) => "[" + R(r.x) + "," + R(r.y) + "," + R(r.width) + "," + R(r.height) + "]";
         internal static string Q(string s) => "\"" + (s ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "") + "\"";
 
-        /// What the screen shows: scene and time, the last IMGUI pass, GUITextures, GUITexts, TextMeshes, and colliders' screen points.
+        /// What the screen shows: scene and time, the last IMGUI pass, GUITextures, GUITexts, TextMeshes, colliders' screen points,
+        /// and the enabled renderers (models) the camera sees.
         public static string Dump()
         {
             var sb = new StringBuilder();
@@ -408,6 +409,13 @@ namespace UnityEngine
                     if (sp.z <= 0) continue;
                     sb.Append("object ").Append(c.name).Append(" tag=").Append(c.go.tag).Append(" layer=").Append(c.go.layer)
                       .Append(" at ").Append(R(sp.x)).Append(',').Append(R(Screen.height - sp.y)).Append('\n');
+                }
+            if (cam != null)
+                foreach (var r in live.OfType<Renderer>().Where(r => r.enabled))
+                {
+                    var sp = cam.WorldToScreenPoint(r.transform.position);
+                    if (sp.z <= 0 || sp.x < 0 || sp.y < 0 || sp.x > Screen.width || sp.y > Screen.height) continue;
+                    sb.Append("model ").Append(r.name).Append(" at ").Append(R(sp.x)).Append(',').Append(R(Screen.height - sp.y)).Append('\n');
                 }
             return sb.ToString();
         }
