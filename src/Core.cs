@@ -13,6 +13,7 @@ public class Core : MonoBehaviour
 		GameObject clone = Instantiate(Txt3D, pos, Quaternion.identity) as GameObject;
         TextMesh tx = (TextMesh)clone.GetComponent ("TextMesh");
         tx.text = content;
+        tx.renderer.material.color = c;
         return tx;
     }
 
@@ -100,7 +101,7 @@ public class Core : MonoBehaviour
 			res-=180;
 			res*=-1;
 		}
-		else if(deltaX<0 && deltaZ>0)
+		else if(deltaX<0 && deltaZ>=0)
 		{
 			res+=360;
 		}
@@ -119,8 +120,8 @@ public class Core : MonoBehaviour
 		}
 		else if(angle<0)
 		{
-			// An exact negative multiple such as -360 yields 360, not 0.
-			return angle - 360*(int)(angle/360)+360;
+			// Wrapped once more, so an exact negative multiple such as -360 yields 0, not 360.
+			return WrapAngle(angle - 360*(int)(angle/360)+360);
 		}
 		return angle;
 	}

@@ -60,7 +60,7 @@ public class GNumber : MonoBehaviour
 		Vector3 pos = Camera.main.ScreenToViewportPoint(screenpos);
 		m_Trans.position = pos;
 		
-		string num = m_Number.ToString();
+		string num = m_StringNumber;
 		int i=0;
 		int n = num.Length;
 		for(;i<n;++i)
@@ -88,7 +88,7 @@ public class GNumber : MonoBehaviour
 	{
 		m_Scale = scale;
 		
-		string num = m_Number.ToString();
+		string num = m_StringNumber;
 		int i=0;
 		int n = num.Length;
 		for(;i<n;++i)
@@ -133,8 +133,9 @@ public class GNumber : MonoBehaviour
 	//a stronger function
 	public void SetNumber(int number)
 	{
-		// Skipped while hidden or unchanged, so a number set while hidden is not drawn on Show.
-		if(m_Number==number || m_IsShow==false){return;}		
+		// Compares against the last string shown, so an unchanged label is not redrawn; while hidden
+		// the new number is kept for Show.
+		if(m_StringNumber.CompareTo(number.ToString())==0){return;}		
 		
 		m_StringNumber = number.ToString();
 		m_Number = number;
@@ -167,11 +168,10 @@ public class GNumber : MonoBehaviour
 				
 			}
 			
-			m_Numbers[i].enabled = true;
+			m_Numbers[i].enabled = m_IsShow;
 			
-			// Digit characters index m_numTexs 0..9; a negative number's '-' fails this
-			// conversion.
-			m_Numbers[i].texture = m_numTexs[Convert.ToInt32(num[i].ToString())];
+			// Digit characters index m_numTexs 0..9; a negative number's '-' uses texture 10.
+			m_Numbers[i].texture = m_numTexs[num[i]=='-' ? 10 : Convert.ToInt32(num[i].ToString())];
 			float width = m_Numbers[i].texture.width*m_Scale;
 			float height = m_Numbers[i].texture.height*m_Scale;
 			m_Numbers[i].pixelInset = new Rect(-width*0.5f,-height*0.5f,width,height);
@@ -192,7 +192,7 @@ public class GNumber : MonoBehaviour
 	public void SetStringNumber(string number)
 	{
 		// Compares against the last string shown, so an unchanged label is not redrawn.
-		if(m_StringNumber.CompareTo(number)==0 || m_IsShow==false){return;}		
+		if(m_StringNumber.CompareTo(number)==0){return;}		
 		
 		m_StringNumber = number;
 		
@@ -224,7 +224,7 @@ public class GNumber : MonoBehaviour
 				
 			}
 			
-			m_Numbers[i].enabled = true;
+			m_Numbers[i].enabled = m_IsShow;
 			
 			int ext=0;
 			

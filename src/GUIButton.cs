@@ -126,7 +126,7 @@ public class GUIButton : MonoBehaviour
             }
             else
             {
-                m_TimerSkin.pixelInset = new Rect(0 - m_width * 0.5f, 0 + m_height * persent * 0.5f, m_width, -m_height * persent);
+                m_TimerSkin.pixelInset = new Rect(0 - m_width * 0.5f, 0 + m_height * 0.5f, m_width, -m_height * persent);
             }
 
         }
@@ -310,7 +310,7 @@ public class GUIButton : MonoBehaviour
         if (dist >= m_OldDist-0.1f)   //0.1f for a small offset.
         {
             m_transform.position = m_TargetPos;
-            m_OldPos = pos;
+            m_OldPos = m_transform.position;
             m_OldDist = 0;
             iscomplete = true;
             m_layer = m_transform.position.z;
@@ -390,7 +390,8 @@ public class GUIButton : MonoBehaviour
             return;
         }
 
-        // Growth happens only while m_IsLive is false, which Ini or the delay sets.
+        // Growth happens only while m_IsLive is false, which Ini, the delay or ResetTurnAnimation
+        // sets.
         if (m_IsLive)
             return;
         // Grows by m_TurnOutSpeed scale per second. Scale 1 at speed 1 takes 1 s, and the button
@@ -415,6 +416,7 @@ public class GUIButton : MonoBehaviour
             return;
         m_TurnOutDelayTimer = m_TurnOutDelay;
         m_TurnOutStartScale = 0 ;
+        m_IsLive = false;
         guiTexture.pixelInset = new Rect(0, 0, 0, 0);
         
     }

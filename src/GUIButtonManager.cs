@@ -48,6 +48,6 @@ public class GUIButtonManager : MonoBehaviour
         }
         // butid is a list position, not m_ID. The previously held button is released first.
         m_ActivButton = (GUIButton)m_Buttons[butid];
-        m_ActivButton.SetOnActiv(true);
+        m_ActivButton.SetOnActiv(isactiv);
     }
 }
