@@ -75,9 +75,10 @@ public class ArcadeData : HelpData
 			int count = 15;
 			GUI.enabled = true;
 			Rect scrollViewRect = new Rect (10, wndheight * 0.25f, wndwidth * 0.9f, wndheight * 0.45f);
-			// The content height is one levelDist per level, e.g. 8 × 28 = 224, so the scroll bar
-			// appears only when that exceeds the visible height of wndheight × 0.45.
-			Rect scrollViewPosition = new Rect (10, wndheight * 0.1f, wndwidth * 0.72f, MAX_CLEVEL * levelDist);
+			// The content ends below the last row: one levelDist per level, e.g. 8 × 28 = 224, from the
+			// first row's levelYPos, so the scroll bar appears only when that exceeds the visible
+			// height of wndheight × 0.45.
+			Rect scrollViewPosition = new Rect (10, wndheight * 0.1f, wndwidth * 0.72f, levelYPos - wndheight * 0.1f + MAX_CLEVEL * levelDist);
 			m_scroll = GUI.BeginScrollView (scrollViewRect, m_scroll, scrollViewPosition);
 			for (int i = 0; i < MAX_CLEVEL; i++)
 			{

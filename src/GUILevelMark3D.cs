@@ -113,7 +113,7 @@ public class GUILevelMark3D : MonoBehaviour {
 	{
 		for(int i=0;i<m_Models.Length;++i)
 		{
-			m_renders[i].enabled = isshow;
+			m_renders[i].enabled = isshow && i == (int)m_stateID;
 		}
 		m_IsShow = isshow;
 		

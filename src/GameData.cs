@@ -547,16 +547,17 @@ public static class GameData
                     UserArcadeScores[p] = UserArcadeScores[p + 1];
                 }
 
-                if (UserName.CompareTo(username) == 0)
-                {
-                    UserName = string.Empty;
-                }
-
                 UserCount--;
                 break;
             }
         }
         GameData.SaveUserData();
+
+        // Cleared after the save, which refuses to write while no user is selected.
+        if (UserName.CompareTo(username) == 0)
+        {
+            UserName = string.Empty;
+        }
 
         string datapath = GetGameDataPath(username);
         if (File.Exists(datapath))

@@ -48,7 +48,7 @@ public class Kongregate : MonoBehaviour
     public static void GetUserName()
     {
         string eval = @"
-        var username:String = kongregate.services.getUsername();
+        var username = kongregate.services.getUsername();
         var unity = unityObject.getObjectById('UnityContent');
         unity.SendMessage('Kongregate', 'OnGetUserName', username);
         ";

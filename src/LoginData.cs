@@ -316,6 +316,15 @@ public class LoginData:HelpData
 		
 		public  override bool Execute(LoginData t)
 		{ 
+			//scroll
+			if(Input.touches.Length>0 )
+			{
+				if(Input.touches[0].phase == TouchPhase.Moved)
+				{
+					float diffy = Input.touches[0].deltaPosition.y;
+					t.m_scroll.y += diffy;
+				}
+			}
 			return true;
 		}
 		
@@ -336,15 +345,6 @@ public class LoginData:HelpData
 		
 		public  override bool Execute(LoginData t)
 		{ 
-			//scroll
-			if(Input.touches.Length>0 )
-			{
-				if(Input.touches[0].phase == TouchPhase.Moved)
-				{
-					float diffy = Input.touches[0].deltaPosition.y;
-					t.m_scroll.y += diffy;
-				}
-			}
 			return true;
 		}
 		

@@ -108,6 +108,11 @@ public class MenuTests
         Assert.Contains("button \"Anna\" style=Login", p.Screen);
         Assert.Equal(new[] { "short 2", "string Anna", "int 1", "string Anna", "int 0", "int 0" },
             File.ReadAllLines(Path.Combine(p.SaveDir, Webman.LocalStream.FileName)));
+
+        Tap(p, "style=Login");
+        Tap(p, "(Delete)");
+        Assert.Contains("account(0)", Tap(p, "style=but_ok"));   // the current and last account
+        Assert.Equal("int 0", File.ReadAllLines(Path.Combine(p.SaveDir, Webman.LocalStream.FileName))[2]);
     }
 
     static string Box(string line) => Regex.Match(line, @"\[.*\]").Value;
