@@ -1594,8 +1594,9 @@ public class ActionBase : EntityBase {
 			///在找地面時會跳過檢查
 			if(fly == 1 && m_fly == true){
 				// A flying unit first checks its own cell on the fly map, and when that holds a
-				// target the ring scan is skipped.
+				// target it is recorded and the ring scan is skipped.
 				templife = CanAttackTarget(mex,mez,fly,ref tempdist);
+				shortestlife31 = templife;
 				airFound = templife > 0;
 			}
 			#endregion
@@ -1668,7 +1669,7 @@ public class ActionBase : EntityBase {
 				//Pick out then nearest
 				if (shortestlife31 < enenearest || enenearest < 0)
 				{
-					enenearest= templife;
+					enenearest= shortestlife31;
 					attacktarget = m_AttackTarget;
 				}
 			}

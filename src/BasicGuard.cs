@@ -34,7 +34,7 @@ public class BasicGuard : ActionBase {
         // Without a fixed hand object the projectile spawn point comes from the named bone of the
         // instantiated mesh, so the mesh must exist here.
         if (!m_useObjectHand) {
-            m_Hand = m_Mesh.FindChild("Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 L Clavicle/Bip01 L UpperArm/Bip01 L Forearm" +
+            m_Hand = m_Mesh.FindChild("Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 " + m_WhichHand + " Clavicle/Bip01 " + m_WhichHand + " UpperArm/Bip01 " + m_WhichHand + " Forearm" +
                 "/Bip01 " + m_WhichHand + " Hand");
         }
     }
@@ -93,7 +93,7 @@ public class BasicGuard : ActionBase {
 
         // An upgrade may replace the body mesh, so the hand bone is looked up again.
         if (!m_useObjectHand) {
-            m_Hand = m_Mesh.FindChild("Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 L Clavicle/Bip01 L UpperArm/Bip01 L Forearm" +
+            m_Hand = m_Mesh.FindChild("Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 " + m_WhichHand + " Clavicle/Bip01 " + m_WhichHand + " UpperArm/Bip01 " + m_WhichHand + " Forearm" +
                 "/Bip01 " + m_WhichHand + " Hand");
         }
 

@@ -290,11 +290,12 @@ public class BonusWindow : MonoBehaviour {
 		
 		if(m_state == -1) return;
 		
-		// In state 0 only the colour is set and nothing is drawn; the window content appears only
-		// in state 1.
+		// In state 0 the screen is dimmed by the dark fade at m_alpha; the window content appears
+		// only in state 1.
 		if(m_state == 0){
 			
 			GUI.color = new Color(1,1,1, m_alpha);
+			GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), m_FadeDark, ScaleMode.StretchToFill);
 			
 		}else{
 			GUI.color = new Color(1,1,1, 1);

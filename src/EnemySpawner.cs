@@ -196,10 +196,11 @@ public class EnemySpawner : MonoBehaviour {
                 // Each spawned enemy adds its cost to the level's meat total.
                 GameManager.Inst.m_GameMeat += enemy.m_Cost;
             }
-			else if(enemyIndex<0)
+			else
 			{
-				// An empty slot uses up one step of the timer without spawning anything. It also
-				// gives back the count that BattleManager added for it.
+				// An empty slot, or a type past the end of Enemies, uses up one step of the timer
+				// without spawning anything. It also gives back the count that BattleManager added
+				// for it.
 				m_SpawnEnemies[curnum].m_Counter++;
                 BattleManager.Inst.RemoveEnemy();
 

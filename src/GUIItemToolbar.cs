@@ -141,7 +141,7 @@ public class GUIItemToolbar : MonoBehaviour {
 		m_GGold.Ini(worldv1,PlayerController.Inst.m_Gold,false);
 		
 		//找到LifeBar背景/血条位置
-		Vector3 pos = new Vector3(m_currentPos.x + m_ToolbarImage.width*0.7f , m_currentPos.y + m_ToolbarImage.height*0.2f, 2);
+		Vector3 pos = new Vector3(m_currentPos.x + m_ToolbarImage.width*scale*0.7f , m_currentPos.y + m_ToolbarImage.height*scale*0.2f, 2);
 		pos = Camera.main.ScreenToViewportPoint(pos);
 
 		m_LifeBar = new GUITexture[2];
@@ -213,7 +213,7 @@ public class GUIItemToolbar : MonoBehaviour {
 	
 	/// <summary>
 	/// Turns off the previously active button before switching, so at most one button is shown as
-	/// active. butid indexes m_Buttons and must be in range.
+	/// active. butid is the slot index that a button keeps as m_ID.
 	/// </summary>
 	public virtual void SetOnActiv(int butid,bool isactiv)
 	{
@@ -223,7 +223,14 @@ public class GUIItemToolbar : MonoBehaviour {
 		}
 		
 		
-		m_ActivButton = (GUIButtonItem)m_Buttons[butid];
+		foreach(GUIButtonItem but in m_Buttons)
+		{
+			if(but.m_ID == butid)
+			{
+				m_ActivButton = but;
+				break;
+			}
+		}
 		m_ActivGuardPrefab = m_ActivButton.m_GuardPrefab;
 		m_Guard = m_ActivGuardPrefab.GetComponent<ActionBase>();
 		m_ActivButton.SetOnActiv(isactiv);

@@ -167,7 +167,7 @@ public class ThrowObject : EntityBase
 		
 		// Past the first half of the flight and beyond one unit, pitch the nose down by the
 		// vertical speed so an arc looks like it falls.
-		if(dist>1.0f && dist<m_oldDist*0.5f && m_GetTarget==false)
+		if(dist>1.0f && dist>m_oldDist*0.5f && m_GetTarget==false)
 		{
 			m_Transform.Rotate(-m_Gravity*150.0f*Time.deltaTime,0,0);
 		}	

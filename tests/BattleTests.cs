@@ -443,6 +443,16 @@ public class BattleTests
     }
 
     [Fact]
+    public void AWaveEntryWithNoEnemyPrefabIsSkippedAndTheWaveEnds()
+    {
+        Play p = Level(1);
+        EnemySpawner.EnemyWave w = GameObject.Find("EnemySpawner").GetComponent<EnemySpawner>().m_SpawnEnemies[0];
+        w.enemy2 = EnemySpawner.SPAWN_ENEMY.FrogKing;   // the level has no prefab of that type
+        w.Ini();
+        Until(p, x => Hud(x)[1] == "2/2", 30, 0.5f);
+    }
+
+    [Fact]
     public void CountersFollowTheirValues()
     {
         Play p = InMain(1);
